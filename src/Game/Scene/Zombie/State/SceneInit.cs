@@ -1,0 +1,28 @@
+using Client.Framework.Core;
+using Client.Framework.Scene;
+using Client.Framework.InputDevice;
+
+using UnityEngine;
+using Client.Game.Controller.Collision;
+using Client.Framework.AssetBundles;
+
+namespace Client.Game.Scene.Zombie.State
+{
+	/// <summary>
+	/// Does nothing on start or destroy and keeps no data.
+	/// </summary>
+	public class SceneInit : FSMState<ZombieScene>
+	{
+		public SceneInit()
+		{
+		}
+
+		public override void OnStart(object param)
+		{
+		}
+
+		public override void OnDestroy()
+		{
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+using Client.Framework.Core;
+using Client.Framework.Database.Csv;
+using Client.Framework.Localization;
+using Client.Framework.Scene;
+using Client.Framework.Song;
+using Client.Framework.Sounds;
+using Client.Framework.Window;
+using Client.Game.Controller.Map;
+using Client.Game.Controller.Player;
+using Client.Game.Database;
+using Client.Game.Entities.Materplan;
+using Client.Game.View.Common;
+using Client.Game.View.Map;
+using Client.Game.View.Paint;
+using Client.Game.View.Post;
+using Client.Game.View.Result;
+using Client.Game.View.Start;
+using UnityEngine.UI;
+using Apsalar;
+using Client.Game.Controller;
+using Client.Game.Controller.Infection;
+using Client.Game.Entities;
+
+namespace Client.Game.Scene.Zombie
+{
+	/// <summary>
+	/// Extra debug buttons for the title scene, added after the shared ones.
+	/// </summary>
+	public class TitleSceneDebug : CommonSceneDebug
+	{
+		protected override void SetupDebugMenu()
+		{
+			base.SetupDebugMenu();
+			AddButton("進捗Reset", () =>
+				{
+					StageInfo.Instance.DebugClear();
+					// Reloads through BootScene so the cleared progress is read again from the
+					// start.
+					GameSingleton<SceneManager>.Instance.Load("BootScene", 0.5f, "ColorFadeTransition");
+				});
+			AddButton("StageSelect", () =>
+				{
+					GameSingleton<SceneManager>.Instance.Load("StageSelectScene", 0.5f, "ColorFadeTransition");
+				});
+			AddButton("データリセット", () =>
+				{
+					// Clears every saved value, including settings and items.
+					Client.Framework.Core.PlayerPrefsEx.DeleteAll();
+				});
+		}
+	}
+}
