@@ -9,28 +9,16 @@ using Client.Game.Model.Master;
 using Client.Framework.Dao;
 using Client.Framework.Localization;
 using Client.Framework.Pools;
-using Client.Game.Business;
-using Puzzle;
-using Client.Framework.Behaviours.UI.Component;
-using Client.Framework.UI.View;
-using Client.Framework.Store;
 using Client.Framework.UI.Dialog;
-using Client.Framework.UI.Component;
 using Client.Game.View.Dialog;
 using Client.Framework.Server;
-using Client.Framework.Store.Field;
 using Client.Framework.Sounds;
-using Client.Framework.Util;
-using Client.Game.Store;
 using Client.Framework.Ad;
 using Client.Game;
-using Client.Framework.Behaviours.UI.Particle;
-using Client.Framework.Log;
 using Client.Game.Controller.Items;
-using Client.Game.Controller.Shaders;
-using Client.Framework.Transition;
 using Client.Game.Controller.Dungeon;
 using Client.Framework.Scene;
+using Client.Framework.Vender;
 
 namespace Client
 {

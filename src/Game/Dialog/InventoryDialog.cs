@@ -55,6 +55,7 @@ namespace Client.Game.Dialog
 			{
 				SceneSingleton<ObjectPool>.Instance.DestroyPool(bt.gameObject);
 			}
+			inventoryButtonList.Clear();
 			var list = dispType == DispType.NonRecieve ? ItemInventory.Instance.GetItemInventryList() : ItemInventory.Instance.GetRecievedInventryList();
 			var master = GameSingleton<MasterManager>.Instance.Get<ItemMaster>();
 			for(int i = 0;i < list.Count;i++)

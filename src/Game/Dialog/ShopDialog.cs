@@ -5,17 +5,12 @@ using Client.Framework.Dao;
 using Client.Framework.Pools;
 using Client.Framework.Server;
 using Client.Framework.Sounds;
-using Client.Framework.Store;
 using Client.Framework.UI.Dialog;
-using Client.Framework.UI.View;
-using Client.Framework.Util;
 using Client.Game.Controller.Items;
 using Client.Game.Model;
 using Client.Game.Model.Master;
-using Client.Game.Store;
 using System;
 using Client.Game.View.UI;
-using Client.Framework.UI.Component;
 using UnityEngine.UI;
 using Client.Framework.Localization;
 using Client.Framework.Behaviours;
@@ -80,6 +75,7 @@ namespace Client.Game.Dialog
 			{
 				SceneSingleton<ObjectPool>.Instance.DestroyPool(shopItemButton.gameObject);
 			}
+			this.shopItemButtonList.Clear();
 			this.master = GameSingleton<MasterManager>.Instance.Get<ShopMaster>();
 			var shopList = this.master.allList;
 			var productMaster = GameSingleton<MasterManager>.Instance.Get<ProductMaster>();

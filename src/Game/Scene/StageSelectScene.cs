@@ -312,10 +312,10 @@ namespace Client.Game.Scene
             StageInfo.Instance.SetForwordStage(forwardStage);
             SceneSingleton<DialogManager>.Instance.ShowOkDialog(string.Empty, LocalizeManager.Instance.GetText("STAGE_SELECT_DIALOG_OPEN_NEW_STAGE", forwardStage), () => {});
 
-            int index = StageInfo.UpdateStageList.IndexOf(forwardStage);
+            int index = StageInfo.UpdateStageList.IndexOf(forwardStage - 1);
             for (int i = index; i < StageInfo.UpdateStageList.Count; i++)
             {
-                PlayerPrefsEx.SetInt(GameConfig.SaveKey.OpenInfoDialog.ToString() + i.ToString(), 1);
+                PlayerPrefsEx.SetInt(GameConfig.SaveKey.OpenInfoDialog.ToString() + StageInfo.UpdateStageList[i].ToString(), 1);
             }
 
             return true;

@@ -1,26 +1,13 @@
 using UnityEngine;
 using Client.Framework.Core;
-using Client.Framework.Database.Csv;
 using Client.Framework.Localization;
 using Client.Framework.Scene;
-using Client.Framework.Song;
 using Client.Framework.Sounds;
-using Client.Framework.Window;
-using Client.Game.Controller.Map;
-using Client.Game.Controller.Player;
-using Client.Game.Database;
-using Client.Game.Entities.Materplan;
 using Client.Game.View.Common;
 using Client.Game.View.Map;
-using Client.Game.View.Paint;
-using Client.Game.View.Post;
-using Client.Game.View.Result;
-using Client.Game.View.Start;
 using UnityEngine.UI;
-using Apsalar;
 using Client.Game.Controller;
 using Client.Game.Controller.Infection;
-using Client.Game.Entities;
 
 namespace Client.Game.Scene.Zombie
 {

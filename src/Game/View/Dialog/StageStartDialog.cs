@@ -1,10 +1,7 @@
 using Client.Framework.Behaviours.UI.Dialog;
 using Client.Framework.Core;
 using Client.Framework.Localization;
-using Client.Framework.Store;
-using Client.Framework.UI.View;
 using System;
-using Client.Game.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Client.Framework.Server;
@@ -55,6 +52,7 @@ namespace Client.Game.View.Dialog
 
 			var movieInterval = PlayerPrefsEx.GetInt(GameConfig.SaveKey.MovieInterval.ToString() , 0);
 			this.movieCountText.text = GameSingleton<LocalizeManager>.Instance.GetText("STAGE_SELECT_DIALOG_BTN_MOVIE");
+			this.movieButton.interactable = true;
 			if (GameSingleton<AdVideoManager>.Instance.IsReady() == false || movieInterval > 0)
 			{
 				this.movieButton.interactable = false;

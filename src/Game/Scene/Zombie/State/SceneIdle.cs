@@ -3,15 +3,12 @@ using Client.Framework.Scene;
 using Client.Framework.InputDevice;
 
 using UnityEngine;
-using Client.Framework.AssetBundles;
-using Client.Game.Controller.Collision;
 using Client.Game.View.Common;
 using Client.Game.Controller.Actors;
 using Client.Framework.Scripts;
 using Client.Framework.Sounds;
 using Client.Game.Controller.Infection;
 using Client.Framework.Localization;
-using Client.Framework.Highscore;
 
 namespace Client.Game.Scene.Zombie.State
 {

@@ -3,8 +3,6 @@ using Client.Framework.Scene;
 using Client.Framework.InputDevice;
 
 using UnityEngine;
-using Client.Game.Controller.Collision;
-using Client.Framework.AssetBundles;
 
 namespace Client.Game.Scene.Zombie.State
 {

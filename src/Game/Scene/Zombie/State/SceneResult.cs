@@ -8,7 +8,6 @@ using Client.Framework.InputDevice;
 using Client.Framework.Localization;
 using Client.Framework.Vender;
 using Client.Framework.Sounds;
-using Client.Framework.Utils;
 using Client.Framework.Server;
 using Client.Game.Controller.Actors;
 using Client.Game.Controller.Route;

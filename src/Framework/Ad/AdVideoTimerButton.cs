@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using Client.Framework.Core;
+
+namespace Client.Framework.Ad
+{
+    /// <summary>
+    /// 動画再生ボタン
+    /// </summary>
+    public class AdVideoTimerButton : MonoBehaviour
+    {
+        /// <summary>
+        /// 動画再生: onFinished gets the video's result.
+        /// </summary>
+        public void ShowMovie(Action<bool> onFinished)
+        {
+            GameSingleton<AdVideoManager>.Instance.Show(onFinished);
+        }
+    }
+}

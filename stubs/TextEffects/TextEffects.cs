@@ -1,0 +1,34 @@
+// Stand-in for the text effect components the game took from outside the project (TypefaceAnimator, which
+// animates the letters of a Text, and TextBlur): the animation's progress runs over frames, no letters are drawn.
+using UnityEngine;
+
+/// <summary>Animates a Text's letters; progress goes from 0 to 1 over duration seconds once Play is called.</summary>
+public class TypefaceAnimator : MonoBehaviour
+{
+    public float duration = 1f;
+
+    public float progress = 1f;
+
+    bool isPlaying;
+
+    public void Play()
+    {
+        this.progress = 0;
+        this.isPlaying = true;
+    }
+
+    void Update()
+    {
+        if (!this.isPlaying)
+        {
+            return;
+        }
+        this.progress = Mathf.Min(1f, this.progress + Time.deltaTime / this.duration);
+        this.isPlaying = this.progress < 1f;
+    }
+}
+
+/// <summary>Blurs a Text (the game only holds a reference to it).</summary>
+public class TextBlur : MonoBehaviour
+{
+}

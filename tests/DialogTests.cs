@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Client.Framework.Ad;
+using Client.Framework.Core;
+using Client.Framework.Localization;
+using Client.Framework.Server;
+using Client.Framework.UI.Dialog;
+using Client.Game;
+using Client.Game.Controller.Items;
+using Client.Game.Controller.Timer;
+using Client.Game.Dialog;
+using Client.Game.View.Dialog;
+using Client.Game.View.UI;
+using Host;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The dialogs that no scene holds (jobs 27 to 36), put into the scene as the host's `add` does.</summary>
+	[Collection("Engine")]
+	public class DialogTests
+	{
+		private readonly Runner runner = new Runner(Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N")));
+
+		public DialogTests()
+		{
+			this.runner.Wait(2f);
+		}
+
+		private T _Add<T>() where T : Component
+		{
+			this._Run("add " + typeof(T).Name);
+			return EngineLoop.Objects.Last(root => root.name == typeof(T).Name && root.transform.parent == null).GetComponent<T>();
+		}
+
+		private void _Run(string command)
+		{
+			Assert.DoesNotContain("error", this.runner.Execute(command));
+		}
+
+		private void _Answer(string key)
+		{
+			this._Run("click " + GameSingleton<LocalizeManager>.Instance.GetText(key));
+		}
+
+		private static string[] _Listed<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().Where(button => button.gameObject.activeInHierarchy).Select(button => button.name).OrderBy(name => name).ToArray();
+		}
+
+		private static T _Child<T>(Component parent, string name) where T : Component
+		{
+			return parent.transform.Find(name).GetComponent<T>();
+		}
+
+		[Fact]
+		public void ShopBuysThroughTheConfirmDialog()
+		{
+			GemManager.Instance.Add(12, true, false);
+			this._Run("add ShopDialog");
+			this._Run("tap ShopDialog.Show");
+			this._Run("tap ShopDialog.OnClickButtons 1");
+			Assert.Contains("スピードチケットパック", this.runner.Show());
+			this._Run("tap ShopConfirmDialog.OnClickDecide");
+			Assert.Equal(7, GemManager.Instance.Gems);
+			Assert.Contains("gemText: 7", this.runner.Show());
+			var box = ItemInventory.Instance.GetItemInventryList();
+			Assert.Equal(new[] { 30, 5 }, new[] { box[0].itemId, box[0].count });
+			this._Answer("DIALOG_OK");
+			Assert.False(DialogManager.Instance.IsActive());
+		}
+
+		[Fact]
+		public void ShopRefusesWhenGemsOrCoinsAreShort()
+		{
+			this._Run("add ShopDialog");
+			this._Run("tap ShopDialog.Show");
+			this._Run("tap ShopDialog.OnClickButtons 1");
+			Assert.Contains("ジェムが足りません", this.runner.Show());
+			this._Answer("DIALOG_OK");
+			this._Run("tap ShopDialog.OnClickCoinShopTab");
+			this._Run("tap ShopDialog.OnClickButtons 4");
+			Assert.Contains("コインが足りません", this.runner.Show());
+			Assert.False(this.runner.Find<ShopConfirmDialog>()?.IsActive() ?? false);
+			Assert.Empty(ItemInventory.Instance.GetItemInventryList());
+		}
+
+		[Fact]
+		public void ShopListsPricedEntriesOnSaleTodayUnderTheirDailyLimit()
+		{
+			this._Run("add ShopDialog");
+			this._Run("tap ShopDialog.Show");
+			// entry 3 costs nothing
+			Assert.Equal(new[] { "ShopItemButton0", "ShopItemButton1" }, _Listed<ShopItemButton>());
+			// entry 2 sells product 3 once a day
+			Singleton<ProductController>.Instance.Buy(3);
+			this._Run("tap ShopDialog.OnClickGemShopTab");
+			Assert.Equal(new[] { "ShopItemButton0" }, _Listed<ShopItemButton>());
+			this._Run("tap ShopDialog.OnClickCoinShopTab");
+			var expected = new List<string> { "ShopItemButton3" };
+			if (DateTime.Now.DayOfWeek == DayOfWeek.Saturday)
+			{
+				expected.Add("ShopItemButton4");
+			}
+			if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
+			{
+				expected.Add("ShopItemButton5");
+			}
+			Assert.Equal(expected, _Listed<ShopItemButton>());
+		}
+
+		[Fact]
+		public void InventoryReceivesOneThenAll()
+		{
+			var tickets = PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString());
+			Singleton<ProductController>.Instance.Buy(2);
+			Singleton<ProductController>.Instance.Buy(3);
+			this._Run("add InventoryDialog");
+			this._Run("tap InventoryDialog.Show");
+			Assert.Equal(2, _Listed<InventoryButtonList>().Length);
+			this._Run("tap InventoryDialog.OnClickButtons 0 スピードチケット");
+			this._Answer("DIALOG_YES");
+			this._Answer("DIALOG_OK");
+			Assert.Equal(tickets + 5, PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString()));
+			Assert.Single(_Listed<InventoryButtonList>());
+			this._Run("tap InventoryDialog.OnClickAllRecieve");
+			this._Answer("DIALOG_YES");
+			this._Answer("DIALOG_OK");
+			Assert.Equal(100, CoinManager.Instance.Coins);
+			Assert.Empty(_Listed<InventoryButtonList>());
+			this._Run("tap InventoryDialog.OnClickRecievedTab");
+			Assert.Equal(2, _Listed<InventoryButtonList>().Length);
+		}
+
+		[Fact]
+		public void LoginBonusShowsTheThumbnailsOfItsBonusAndCloses()
+		{
+			var dialog = this._Add<LoginBonusDialog>();
+			var closed = false;
+			dialog.Show(2, 1, () => closed = true);
+			var sprites = dialog.GetComponentsInChildren<Image>().Select(image => image.sprite?.name ?? string.Empty).ToList();
+			Assert.Contains(sprites, name => name.EndsWith("item_point"));
+			Assert.Contains(sprites, name => name.EndsWith("product_ticket_pack"));
+			this._Run("tap LoginBonusDialog.OnClickClose");
+			Assert.True(closed);
+			Assert.False(dialog.IsActive());
+		}
+
+		[Fact]
+		public void EvaluateDialogAnswersTheChoice()
+		{
+			var dialog = this._Add<EvaluateDialog>();
+			var result = -1;
+			dialog.Show(choice => result = choice);
+			this._Run("tap EvaluateDialog.OnClickLater");
+			Assert.Equal((int)EvaluateDialog.Result.Later, result);
+			Assert.False(dialog.IsActive());
+		}
+
+		[Fact]
+		public void ClearResultShowsStarsAndCoinsThenAnswers()
+		{
+			var dialog = this._Add<ClearResultDialog>();
+			var results = new List<ClearResultDialog.Result>();
+			dialog.Show(100, 2, results.Add);
+			this._Run("tap ClearResultDialog.OnClickExit");
+			Assert.Empty(results);
+			this.runner.Wait(2f);
+			Assert.Contains("コイン100枚GET!", this.runner.Show());
+			Assert.Equal(2, dialog.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("starList")));
+			Assert.True(GameSingleton<AdVideoManager>.Instance.IsReady());
+			Assert.True(dialog.GetComponentInChildren<Button>().interactable);
+			this._Run("tap ClearResultDialog.OnClickExit");
+			Assert.Equal(new[] { ClearResultDialog.Result.OK }, results);
+
+			// no coins: no video to double them
+			var noCoins = this._Add<ClearResultDialog>();
+			noCoins.Show(0, 3);
+			Assert.False(noCoins.GetComponentInChildren<Button>().interactable);
+		}
+
+		[Fact]
+		public void FailedDialogAnswersTheChoice()
+		{
+			var dialog = this._Add<FailedDialog>();
+			var results = new List<FailedDialog.Result>();
+			dialog.Show(results.Add);
+			this._Run("tap FailedDialog.OnClickRetry");
+			this._Run("tap FailedDialog.OnClickExit");
+			Assert.Equal(new[] { FailedDialog.Result.Retry, FailedDialog.Result.Exit }, results);
+		}
+
+		[Fact]
+		public void HeartHealWaitsOutTheVideoIntervalAndNeedsThreeGems()
+		{
+			var key = GameConfig.AnalyticsVideoType.MovieHealHeart.ToString();
+			var dialog = this._Add<HeartHealDialog>();
+			dialog.Show();
+			Assert.True(_Child<Button>(dialog, "movieButton").interactable);
+			Assert.False(_Child<Button>(dialog, "gemButton").interactable);
+
+			AdTimeController.SetWatchedTime(key);
+			GemManager.Instance.Add(3, true, false);
+			var results = new List<HeartHealDialog.Result>();
+			dialog.Show(results.Add);
+			Assert.False(_Child<Button>(dialog, "movieButton").interactable);
+			Assert.Contains("動画回復まであと10:00", this.runner.Show());
+			Assert.True(_Child<Button>(dialog, "gemButton").interactable);
+			this._Run("tap HeartHealDialog.OnClickGem");
+			Assert.Equal(new[] { HeartHealDialog.Result.UseGem }, results);
+		}
+
+		[Fact]
+		public void StartDialogShowsTheImageOfTheClearType()
+		{
+			var dialog = this._Add<StartDialog>();
+			this._Run("tap StartDialog.SetClearType Jelly");
+			var sprites = (List<Sprite>)typeof(StartDialog).GetField("itemListPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+			Assert.Same(sprites[(int)PuzzleParam.ClearType.Jelly], _Child<Image>(dialog, "itemImage").sprite);
+		}
+
+		[Fact]
+		public void DeviceChangeDialogsShowThePasswordAndReturnTheTypedOne()
+		{
+			var show = this._Add<DeviceChangeShowPasswordDialog>();
+			var closed = false;
+			show.Show("AB12CD", () => closed = true);
+			Assert.Contains("passwordText: AB12CD", this.runner.Show());
+			this._Run("tap DeviceChangeShowPasswordDialog.Close");
+			Assert.True(closed);
+
+			var input = this._Add<DeviceChangeInputPasswordDialog>();
+			string decided = null;
+			input.Show(text => decided = text);
+			this._Run("type XY34");
+			this._Run("tap DeviceChangeInputPasswordDialog.OnClickDecideButton");
+			Assert.Equal("XY34", decided);
+			Assert.False(input.IsActive());
+		}
+
+		[Fact]
+		public void FreePositionButtonFollowsTheDrag()
+		{
+			var button = this._Add<FreePositionButton>();
+			button.transform.position = new Vector3(10, 20, 0);
+			button.OnBeginDrag(new PointerEventData { position = new Vector2(100, 100) });
+			button.OnDrag(new PointerEventData { position = new Vector2(130, 60) });
+			button.OnEndDrag(new PointerEventData { position = new Vector2(130, 60) });
+			Assert.Equal(new Vector3(40, -20, 0), button.transform.position);
+		}
+	}
+}

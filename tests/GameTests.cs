@@ -1,0 +1,290 @@
+using System;
+using System.IO;
+using System.Linq;
+using Client.Framework.Core;
+using Client.Framework.Localization;
+using Client.Framework.Sounds;
+using Client.Game;
+using Client.Game.Controller.Actors;
+using Client.Game.Controller.Infection;
+using Client.Game.Controller.Route;
+using Client.Game.Scene;
+using Client.Game.Scene.Zombie;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The game (jobs 14, 15 and 17 to 20) and the rules a stage is played by.</summary>
+	[Collection("Engine")]
+	public class GameTests
+	{
+		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+
+		/// <summary>Opens the stage through the stage select with the tutorials seen, after prepare; returns once it plays.</summary>
+		private Runner _Play(int stage, Action prepare = null)
+		{
+			var runner = new Runner(this.dataPath);
+			Assert.True(_WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			StageInfo.Instance.SetForwordStage(stage);
+			PlayerPrefsEx.SetInt("GameSceneStage6", 1);
+			PlayerPrefsEx.SetInt("StageSelectSceneStage10", 1);
+			prepare?.Invoke();
+			runner.Execute("tap TitleScene.OnClickMenu 1");
+			Assert.True(_WaitUntil(runner, () => runner.Find<StageSelectScene>() != null, 5f));
+			runner.Execute("tap StageSelectScene._StartStage " + stage);
+			Assert.True(_WaitUntil(runner, () => _State() == "Idle" || _State() == "Script", 10f));
+			return runner;
+		}
+
+		private static bool _WaitUntil(Runner runner, Func<bool> condition, float seconds)
+		{
+			for (float time = 0f; time < seconds && !condition(); time += 0.1f)
+			{
+				runner.Wait(0.1f);
+			}
+			return condition();
+		}
+
+		private static ZombieScene _Scene() => UnityEngine.Object.FindObjectOfType<ZombieScene>();
+
+		private static string _State() => _Scene()?.fsmController?.CurrentState?.stateName;
+
+		private static HumanActorManager _Actors() => HumanActorManager.Instance;
+
+		private static string _Text(string key) => GameSingleton<LocalizeManager>.Instance.GetText(key);
+
+		[Fact]
+		public void StageOneIsPlayedFromItsScenarioToTheClearResult()
+		{
+			var runner = new Runner(this.dataPath);
+			Assert.True(_WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			runner.Execute("tap TitleScene.OnPlayButtonClick");
+			Assert.True(_WaitUntil(runner, () => _State() == "Scenario", 20f));
+			Assert.Contains(_Text("SCENARIO_STAGE1").Replace("\n", "\\n"), runner.Show());
+			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 10f));
+			var scene = _Scene();
+			Assert.Equal(new[] { 3, 4, 1 }, new[] { scene.firstWhiteCount, scene.clearBlackCount, scene.firstLife });
+
+			// The player waits at a corner of the ring and the townspeople walk into it.
+			Assert.True(_WaitUntil(runner, () => _State() == "Result", 30f));
+			runner.Wait(3f);
+			Assert.Contains("Infected.", runner.Show());
+			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(1));
+			Assert.Equal(100, StageInfo.Instance.GetScore(1));
+			Assert.Equal(2, StageInfo.Instance.GetForwordStage());
+			Assert.Equal(3, PlayerPrefsEx.GetInt(GameConfig.SaveKey.CurrentPoint.ToString()));
+			Assert.NotEmpty(scene.resultContainer.recordFrame.recordTimeList);
+			Assert.Contains(scene.routeController.tiles, tile => tile.falling);
+			Assert.False(_Actors().inputActor.currentTile.falling);
+
+			runner.Execute("tap ResultContainer.OnClick Play");
+			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 10f));
+			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
+		}
+
+		[Fact]
+		public void TownspeopleEscapingThroughTheExitFailTheStage()
+		{
+			var runner = this._Play(2);
+			Assert.True(_WaitUntil(runner, () => _State() == "Result", 20f));
+			Assert.True(_Actors().exitActorList.Count >= 3);
+			Assert.Equal(0, _Scene().currentLife);
+			Assert.True(_WaitUntil(runner, () => _Actors().inputActor.currentState == HumanActor.State.Fall, 5f));
+			Assert.True(_Actors().inputActor.currentTile.falling);
+			Assert.Contains("Failed.", runner.Show());
+			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(2));
+			Assert.Equal(2, StageInfo.Instance.GetForwordStage());
+
+			runner.Execute("tap ResultContainer.OnClick Retry");
+			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 10f));
+			Assert.Empty(_Actors().exitActorList);
+			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
+		}
+
+		[Fact]
+		public void ThePlayerSlidesIntoTheCorridorAndInfectsTheTownspeopleItMeets()
+		{
+			var runner = this._Play(2, () => PlayerPrefsEx.SetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0));
+			var player = _Actors().inputActor;
+			Vector3 start = player.currentTile.position;
+			runner.Execute("slide up");
+			runner.Wait(1.5f);
+			Assert.Equal(start + Vector3.up * 3f, player.currentTile.position);
+
+			Assert.True(_WaitUntil(runner, () => _State() != "Idle", 20f));
+			Assert.Equal(5, _Actors().GetBlackCount());
+			Assert.All(_Actors().actorList, actor => Assert.Equal(HumanActor.Color.Black, actor.color));
+			Assert.NotEmpty(player.recordTimeList);
+			Assert.Equal(4, _Scene().routeController.effectBloodList.Count);
+			Assert.Contains("blackText: 5/3", runner.Show());
+		}
+
+		[Fact]
+		public void CounterTileFallsAfterThreePassesAndKeepsTheRestFromTheExit()
+		{
+			var runner = this._Play(5);
+			var counter = _Scene().routeController.tiles.Single(tile => Utility.IsBit(tile.flag, Tile.FlagCounter));
+			Assert.Equal(3, counter.count);
+			Assert.True(_WaitUntil(runner, () => counter.falling, 20f));
+			Assert.Equal(0, counter.count);
+			Assert.False(counter.isMove);
+			Assert.False(counter.counter.IsActive());
+
+			// Only the three that crossed it get out; time runs out with too few infected.
+			Assert.True(_WaitUntil(runner, () => _State() == "Result", 40f));
+			Assert.Equal(3, _Actors().exitActorList.Count);
+			Assert.Equal(1, _Scene().currentLife);
+			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(5));
+		}
+
+		[Fact]
+		public void ThePlayerKnockedDownByARobotFailsTheStage()
+		{
+			var runner = this._Play(8);
+			runner.Execute("slide right");
+			Assert.True(_WaitUntil(runner, () => _State() != "Idle", 10f));
+			Assert.True(_Scene().routeController.playerDead);
+			Assert.Equal(HumanActor.State.Fall, _Actors().inputActor.currentState);
+			Assert.True(_Actors().GetRestHumanCount() > 0);
+			Assert.Equal(2, _Scene().clearFlag);
+		}
+
+		[Fact]
+		public void WindUpRewindsThePlayerAndViewAllAndSpeedUpToggle()
+		{
+			var runner = this._Play(2, () => PlayerPrefsEx.SetString(GameConfig.SaveKey.FastEnable.ToString(), GameConfig.SaveKey.FastEnable.ToString()));
+			var player = _Actors().inputActor;
+			Assert.All(_Actors().actorList, actor => Assert.Equal(1.5f, actor.fastSpeed));
+			Vector3 start = player.currentTile.position;
+			runner.Execute("slide up");
+			runner.Wait(1f);
+			Assert.NotEqual(start, player.currentTile.position);
+
+			runner.Execute("tap ZombieScene.OnWindUpButtonPointerDown");
+			runner.Wait(1f);
+			Assert.True(_Actors().windUp);
+			Assert.Equal(start, player.currentTile.position);
+			runner.Execute("tap ZombieScene.OnWindUpButtonPointerUp");
+			Assert.False(_Actors().windUp);
+
+			_Scene().viewToggle.Toggle(true);
+			runner.Execute("tap ZombieScene.OnViewButtonPointerUp");
+			Assert.True(_Scene().onViewAll);
+			Assert.True(player.isAllView);
+
+			runner.Execute("tap ZombieScene.OnSpeedUpButtonPointerDown");
+			Assert.All(_Actors().actorList, actor => Assert.Equal(1f, actor.fastSpeed));
+		}
+
+		[Fact]
+		public void MenuPausesSetsBloodAndVolumesAndZeroEndsTheStage()
+		{
+			var runner = this._Play(2);
+			runner.Execute("tap MenuContainer.OnMenuButton");
+			Assert.True(_Scene().pause);
+			float rest = _Scene().restTime;
+			runner.Wait(1f);
+			Assert.Equal(rest, _Scene().restTime);
+			runner.Execute("back");
+			Assert.False(_Scene().pause);
+			runner.Execute("back");
+			Assert.True(_Scene().pause);
+
+			runner.Execute("tap MenuContainer.OnClick 2");
+			Assert.Equal(0, PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString()));
+			runner.Execute("tap MenuContainer.OnClick 3");
+			runner.Execute("tap MenuContainer.OnClick 4");
+			Assert.Equal(0.75f, GameSingleton<SoundManager>.Instance.volume.BGM);
+			Assert.Equal(0.75f, GameSingleton<SoundManager>.Instance.volume.SE);
+
+			runner.Execute("tap MenuContainer.OnClick 5");
+			runner.Execute("click " + _Text("DIALOG_YES"));
+			Assert.False(_Scene().pause);
+			Assert.True(_WaitUntil(runner, () => _State() == "Result", 5f));
+			Assert.Equal(2, _Scene().clearFlag);
+		}
+
+		[Fact]
+		public void MenuRetryReloadsTheStageAndStageSelectLeavesIt()
+		{
+			var runner = this._Play(3);
+			var scene = _Scene();
+			runner.Execute("tap MenuContainer.OnMenuButton");
+			runner.Execute("tap MenuContainer.OnClick 0");
+			runner.Execute("click " + _Text("DIALOG_YES"));
+			Assert.True(_WaitUntil(runner, () => _State() == "Idle" && _Scene() != scene, 10f));
+			runner.Execute("tap MenuContainer.OnMenuButton");
+			runner.Execute("tap MenuContainer.OnClick 1");
+			runner.Execute("click " + _Text("DIALOG_YES"));
+			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 10f));
+		}
+
+		[Fact]
+		public void StageSixScriptHandsOverToTheStartTelopOnce()
+		{
+			var runner = this._Play(6, () => PlayerPrefsEx.SetInt("GameSceneStage6", 0));
+			Assert.Equal("Script", _State());
+			while (_WaitUntil(runner, () => _State() != "Script" || runner.Show().Contains(_Text("DIALOG_OK")), 3f) && _State() == "Script")
+			{
+				runner.Execute("click " + _Text("DIALOG_OK"));
+			}
+			Assert.Equal("Telop", _State());
+			Assert.Contains("titleText: Infect6", runner.Show());
+			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 5f));
+			Assert.All(_Actors().actorList, actor => Assert.Equal(1.5f, actor.fastSpeed));
+			Assert.Equal(1, PlayerPrefsEx.GetInt("GameSceneStage6"));
+
+			runner.Execute("tap MenuContainer.OnMenuButton");
+			runner.Execute("tap MenuContainer.OnClick 0");
+			runner.Execute("click " + _Text("DIALOG_YES"));
+			Assert.True(_WaitUntil(runner, () => _State() == "Telop", 10f));
+		}
+
+		[Fact]
+		public void FirstClearOfStageSevenAsksForAReview()
+		{
+			var runner = this._Play(7);
+			runner.Execute("slide down");
+			Assert.True(_WaitUntil(runner, () => _Scene().reviewDialog.IsActive(), 40f));
+			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(7));
+			runner.Execute("tap ReviewDialog.OnClickYes");
+			runner.Wait(1f);
+			Assert.Equal(1, PlayerPrefsEx.GetInt(GameConfig.SaveKey.AndroidReview.ToString()));
+			Assert.Equal(GameConfig.StoreURL, EngineLoop.lastOpenedURL);
+		}
+
+		[Fact]
+		public void ClearingTheLastStageShowsTheEndingThenTheTitle()
+		{
+			var runner = this._Play(12);
+			runner.Execute("slide right");
+			Assert.True(_WaitUntil(runner, () => runner.SceneName == "EndingScene", 40f));
+			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene", 20f));
+			Assert.Equal(12, StageInfo.Instance.GetForwordStage());
+			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(12));
+		}
+
+		[Fact]
+		public void StageInfoOpensStagesUpToTheLastThenReportsTheEnding()
+		{
+			var runner = new Runner(this.dataPath);
+			Assert.True(_WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			Assert.Equal(60, StageInfo.Instance.GetStageModel(1).time);
+			Assert.Equal(100, StageInfo.Instance.GetStageModel(1).clearPercent);
+			StageInfo.Instance.SetResult(3, StageInfo.Result.Clear);
+			Assert.False(StageInfo.Instance.SetForwordStage(3));
+			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(3));
+			Assert.False(StageInfo.Instance.SetForwordStage(12));
+			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(12));
+			Assert.True(StageInfo.Instance.SetForwordStage(13));
+			Assert.Equal(12, StageInfo.Instance.GetForwordStage());
+
+			StageInfo.Instance.DebugClear();
+			Assert.Equal(0, StageInfo.Instance.GetCurrentStage());
+			Assert.Equal(0, StageInfo.Instance.GetForwordStage());
+			Assert.Equal(StageInfo.Result.None, StageInfo.Instance.GetResult(3));
+		}
+	}
+}
