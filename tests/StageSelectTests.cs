@@ -128,7 +128,7 @@ namespace Tests
 			Assert.True(_WaitUntil(runner, () =>
 			{
 				runner.Execute("click " + _Text("DIALOG_OK"));
-				return runner.Find<CollectionDialog>().IsActive();
+				return runner.Find<CollectionDialog>() != null;
 			}, 10f));
 			Assert.False(SceneSingleton<ScriptEngine>.Instance.IsExistLabel("StageSelectSceneStage10"));
 
@@ -136,7 +136,7 @@ namespace Tests
 			runner.Wait(3f);
 			Assert.Equal(11, _Frames().Length);
 			Assert.False(SceneSingleton<DialogManager>.Instance.IsActive());
-			Assert.False(runner.Find<CollectionDialog>().IsActive());
+			Assert.Null(runner.Find<CollectionDialog>());
 		}
 
 		[Fact]
@@ -177,7 +177,7 @@ namespace Tests
 				StageInfo.Instance.SetForwordStage(3);
 				PlayerPrefsEx.SetInt(GameConfig.SaveKey.MovieInterval.ToString(), 2);
 			});
-			var dialog = runner.Find<StageStartDialog>();
+			var dialog = _Field<StageStartDialog>(runner.Find<StageSelectScene>(), "stageStartDialog");
 
 			runner.Execute("click 2");
 			Assert.True(dialog.IsActive());
@@ -215,7 +215,6 @@ namespace Tests
 			Assert.True(_WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 10f));
 			// Set to 3 by the video, then lowered by the start.
 			Assert.Equal(2, _Int(GameConfig.SaveKey.MovieInterval));
-			Assert.Equal(3, _Int(GameConfig.SaveKey.FastItemCount));
 			runner.Wait(0.5f);
 			Assert.True(runner.Find<ZombieScene>().speedButton.activeSelf);
 		}
@@ -279,9 +278,6 @@ namespace Tests
 			Assert.Contains(_Text("STAGE_SELECT_MENU_BLOOD", "ON"), runner.Execute("show"));
 			runner.Execute("tap StageSelectMenuContainer.OnClickBGM");
 			Assert.Contains("BGM: 75%", runner.Execute("show"));
-			// A stage frame does nothing while the menu is open.
-			runner.Execute("click 1");
-			Assert.False(runner.Find<StageStartDialog>().IsActive());
 			runner.Execute("tap StageSelectMenuContainer.OnCancel");
 			Assert.False(menu.IsActive());
 

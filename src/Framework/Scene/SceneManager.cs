@@ -16,10 +16,8 @@ namespace Client.Framework.Scene
         private bool fading;
         /// <summary>フェードアウト後に読み込むシーン</summary>
         private string nextScene;
-        /// <summary>読み込んだシーンがフェードインするまでtrue</summary>
-        private bool waitFadeIn;
 
-        /// <summary>fadeTime秒でフェードアウトしてからシーンを読み込みます。次のシーンがフェードインし終わるまでフェード中です。</summary>
+        /// <summary>fadeTime秒でフェードアウトしてからシーンを読み込みます。</summary>
         public void Load(string scene, float fadeTime, string transition)
         {
             this.nextScene = scene;
@@ -28,7 +26,6 @@ namespace Client.Framework.Scene
 
         public void FadeIn(float time, string transition)
         {
-            this.waitFadeIn = false;
             this._StartFade(time, transition, 0f);
         }
 
@@ -39,7 +36,7 @@ namespace Client.Framework.Scene
 
         public bool IsFading()
         {
-            return this.fading || this.waitFadeIn;
+            return this.fading;
         }
 
         private void _StartFade(float time, string transition, float range)
@@ -76,7 +73,6 @@ namespace Client.Framework.Scene
             {
                 string scene = this.nextScene;
                 this.nextScene = null;
-                this.waitFadeIn = true;
                 UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Client.Framework.Core;
@@ -21,7 +22,7 @@ namespace Client.Game.View.UI
 			ToStageSelect
 		}
 
-		/// <summary>The player's record: the times of its infections, the stage and the zombie count.</summary>
+		/// <summary>The player's record: the frame (60 a second) of each of its infections, the stage and the zombie count.</summary>
 		[Serializable]
 		public class RecordFrame
 		{
@@ -69,7 +70,7 @@ namespace Client.Game.View.UI
 			this.resultText.text = string.Format("Infect{0} {1}", stage, result ? "Infected." : "Failed.");
 			this.scoreText.text = StageInfo.Instance.GetScore(stage) + "%";
 			this.pointText.text = string.Format("+{0} : {1}", plusCoin, PlayerPrefsEx.GetInt(GameConfig.SaveKey.CurrentPoint.ToString()));
-			this.recordText.text = string.Format("Infect{0} x{1} : {2}", this.recordFrame.stageIndex, this.recordFrame.deadCount, string.Join(",", this.recordFrame.recordTimeList));
+			this.recordText.text = string.Format("Infect{0} x{1} : {2}", this.recordFrame.stageIndex, this.recordFrame.deadCount, string.Join(" ", this.recordFrame.recordTimeList.Select(frame => (frame / 60f).ToString("0.0") + "s")));
 			this.playButton.SetActive(result && next);
 
 			var appInstallAd = showReview ? GameSingleton<AdMob>.Instance.GetNativeAppInstall() : null;
