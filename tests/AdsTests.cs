@@ -13,6 +13,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests
 {
@@ -49,34 +50,20 @@ namespace Tests
 		}
 
 		private const string Ticket5 = "com.obvotix.infection.ticket5";
-		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N"));
+		private readonly string dataPath = TestSupport.NewDataPath();
 
 		private Runner _Start(string scene)
 		{
 			var runner = new Runner(this.dataPath);
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
 			runner.Wait(1f);
 			if (scene == "StageSelectScene")
 			{
 				runner.Execute("tap TitleScene.OnClickMenu 1");
-				Assert.True(_WaitUntil(runner, () => runner.SceneName == scene, 5f));
+				Assert.True(WaitUntil(runner, () => runner.SceneName == scene, 5f));
 				runner.Wait(1f);
 			}
 			return runner;
-		}
-
-		private static bool _WaitUntil(Runner runner, Func<bool> condition, float seconds)
-		{
-			for (float time = 0f; time < seconds && !condition(); time += 0.1f)
-			{
-				runner.Wait(0.1f);
-			}
-			return condition();
-		}
-
-		private static string _Text(string key, params object[] args)
-		{
-			return GameSingleton<LocalizeManager>.Instance.GetText(key, args);
 		}
 
 		private static int _Tickets()
@@ -201,7 +188,7 @@ namespace Tests
 			SceneSingleton<DialogManager>.Instance.ShowOkDialog(string.Empty, "dialog", () => { });
 			controller.InterstitialShow(() => completed++);
 			Assert.False(AdMob.Instance.IsInterstitialShow());
-			runner.Execute("click " + _Text("DIALOG_OK"));
+			runner.Execute("click " + Text("DIALOG_OK"));
 
 			controller.InterstitialShow(() => completed++);
 			Assert.True(AdMob.Instance.IsInterstitialShow());
@@ -224,9 +211,9 @@ namespace Tests
 			var runner = this._Start("StageSelectScene");
 			int tickets = _Tickets();
 			runner.Execute("tap StageSelectScene.OnClickMovie");
-			runner.Execute("click " + _Text("DIALOG_YES"));
-			Assert.True(_WaitUntil(runner, () => _Tickets() == tickets + 1, 3f));
-			Assert.Contains(_Text("STAGE_SELECT_DIALOG_GETTED_ITEM"), runner.Show());
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => _Tickets() == tickets + 1, 3f));
+			Assert.Contains(Text("STAGE_SELECT_DIALOG_GETTED_ITEM"), runner.Show());
 			Assert.Contains(": x" + (tickets + 1), runner.Show());
 		}
 
@@ -239,10 +226,10 @@ namespace Tests
 			Assert.Contains(": " + PurchaserController.NonConsumableItemList[0], runner.Show());
 			runner.Execute("click " + Ticket5);
 			Assert.Contains(": " + PurchaseFailureReason.PurchasingUnavailable, runner.Show());
-			runner.Execute("click " + _Text("DIALOG_OK"));
-			runner.Execute("click " + _Text("PURCHASE_DIALOG_BTN_RESTORE"));
-			Assert.Contains(_Text("DIALOG_PURCHASE_RESTORE_FAILED"), runner.Show());
-			runner.Execute("click " + _Text("DIALOG_OK"));
+			runner.Execute("click " + Text("DIALOG_OK"));
+			runner.Execute("click " + Text("PURCHASE_DIALOG_BTN_RESTORE"));
+			Assert.Contains(Text("DIALOG_PURCHASE_RESTORE_FAILED"), runner.Show());
+			runner.Execute("click " + Text("DIALOG_OK"));
 			Assert.Equal(tickets, _Tickets());
 
 			var purchaser = SceneSingleton<PurchaserController>.Instance;
@@ -250,17 +237,17 @@ namespace Tests
 			purchaser.OnInitialized(store, store);
 			runner.Execute("click " + Ticket5);
 			Assert.Equal(tickets + 5, _Tickets());
-			runner.Execute("click " + _Text("DIALOG_OK"));
+			runner.Execute("click " + Text("DIALOG_OK"));
 			Assert.Contains(": x" + (tickets + 5), runner.Show());
 
 			runner.Execute("click " + PurchaserController.NonConsumableItemList[0]);
-			Assert.Contains(_Text("PURCHASE_DIALOG_SUCCESS_REMOVE_AD"), runner.Show());
+			Assert.Contains(Text("PURCHASE_DIALOG_SUCCESS_REMOVE_AD"), runner.Show());
 			Assert.Equal("RemoveAd", PlayerPrefsEx.GetString(GameConfig.SaveKey.RemoveAd.ToString()));
-			runner.Execute("click " + _Text("DIALOG_OK"));
+			runner.Execute("click " + Text("DIALOG_OK"));
 
 			_SetRemoveAd(false);
-			runner.Execute("click " + _Text("PURCHASE_DIALOG_BTN_RESTORE"));
-			Assert.Contains(_Text("DIALOG_PURCHASE_RESTORE_SUCCESS"), runner.Show());
+			runner.Execute("click " + Text("PURCHASE_DIALOG_BTN_RESTORE"));
+			Assert.Contains(Text("DIALOG_PURCHASE_RESTORE_SUCCESS"), runner.Show());
 			Assert.Equal("RemoveAd", PlayerPrefsEx.GetString(GameConfig.SaveKey.RemoveAd.ToString()));
 		}
 	}

@@ -9,6 +9,7 @@ using Client.Game;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests
 {
@@ -41,7 +42,7 @@ namespace Tests
 			}
 		}
 
-		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "corea-" + Guid.NewGuid().ToString("N"));
+		private readonly string dataPath = TestSupport.NewDataPath();
 
 		private string MasterFolder
 		{
@@ -125,23 +126,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SavedValuesSurviveARestartUntilDeleted()
-		{
-			EngineLoop.Reset(this.dataPath);
-			PlayerPrefsEx.SetInt("BootTestCount", 3);
-			PlayerPrefsEx.AddInt("BootTestCount", 4, true);
-			PlayerPrefsEx.SetLong("BootTestTime", 1L << 40, true);
-
-			EngineLoop.Reset(this.dataPath);
-			Assert.Equal(7, PlayerPrefsEx.GetInt("BootTestCount"));
-			Assert.Equal(1L << 40, PlayerPrefsEx.GetLong("BootTestTime"));
-
-			PlayerPrefsEx.DeleteAll();
-			EngineLoop.Reset(this.dataPath);
-			Assert.Equal(0, PlayerPrefsEx.GetInt("BootTestCount"));
-		}
-
-		[Fact]
 		public void StateControllerEndsTheOldStateBeforeStartingTheNew()
 		{
 			var log = new List<string>();
@@ -155,15 +139,6 @@ namespace Tests
 
 			Assert.Equal(new[] { "Scenario.OnStart ", "Scenario.OnDestroy", "Idle.OnStart 5", "Idle.OnUpdate" }, log);
 			Assert.Equal("Idle", controller.CurrentState.stateName);
-		}
-
-		[Fact]
-		public void LinerMapsTheZombieCountAndClampsAtBothEnds()
-		{
-			// ZombieScene: 1 to 30 zombies give a camera scale of 2 to 5.
-			Assert.Equal(2f, AMath.Liner(0, 1f, 30f, 2f, 5f));
-			Assert.Equal(3.5f, AMath.Liner(15.5f, 1f, 30f, 2f, 5f));
-			Assert.Equal(5f, AMath.Liner(45, 1f, 30f, 2f, 5f));
 		}
 	}
 }

@@ -19,6 +19,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests
 {
@@ -26,7 +27,7 @@ namespace Tests
 	[Collection("Engine")]
 	public class DialogTests
 	{
-		private readonly Runner runner = new Runner(Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N")));
+		private readonly Runner runner = new Runner(TestSupport.NewDataPath());
 
 		public DialogTests()
 		{
@@ -205,7 +206,8 @@ namespace Tests
 			Assert.True(_Child<Button>(dialog, "movieButton").interactable);
 			Assert.False(_Child<Button>(dialog, "gemButton").interactable);
 
-			AdTimeController.SetWatchedTime(key);
+			// the time a video was last watched, as the game keeps it
+			PlayerPrefsEx.SetLong("AdWatchedTime" + key, Utility.GetUnixTime());
 			GemManager.Instance.Add(3, true, false);
 			var results = new List<HeartHealDialog.Result>();
 			dialog.Show(results.Add);

@@ -13,6 +13,7 @@ using Client.Game.Scene.Zombie;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests
 {
@@ -20,31 +21,22 @@ namespace Tests
 	[Collection("Engine")]
 	public class GameTests
 	{
-		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+		private readonly string dataPath = TestSupport.NewDataPath();
 
 		/// <summary>Opens the stage through the stage select with the tutorials seen, after prepare; returns once it plays.</summary>
 		private Runner _Play(int stage, Action prepare = null)
 		{
 			var runner = new Runner(this.dataPath);
-			Assert.True(_WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
 			StageInfo.Instance.SetForwordStage(stage);
 			PlayerPrefsEx.SetInt("GameSceneStage6", 1);
 			PlayerPrefsEx.SetInt("StageSelectSceneStage10", 1);
 			prepare?.Invoke();
 			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(_WaitUntil(runner, () => runner.Find<StageSelectScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.Find<StageSelectScene>() != null, 5f));
 			runner.Execute("tap StageSelectScene._StartStage " + stage);
-			Assert.True(_WaitUntil(runner, () => _State() == "Idle" || _State() == "Script", 10f));
+			Assert.True(WaitUntil(runner, () => _State() == "Idle" || _State() == "Script", 10f));
 			return runner;
-		}
-
-		private static bool _WaitUntil(Runner runner, Func<bool> condition, float seconds)
-		{
-			for (float time = 0f; time < seconds && !condition(); time += 0.1f)
-			{
-				runner.Wait(0.1f);
-			}
-			return condition();
 		}
 
 		private static ZombieScene _Scene() => UnityEngine.Object.FindObjectOfType<ZombieScene>();
@@ -53,22 +45,20 @@ namespace Tests
 
 		private static HumanActorManager _Actors() => HumanActorManager.Instance;
 
-		private static string _Text(string key) => GameSingleton<LocalizeManager>.Instance.GetText(key);
-
 		[Fact]
 		public void StageOneIsPlayedFromItsScenarioToTheClearResult()
 		{
 			var runner = new Runner(this.dataPath);
-			Assert.True(_WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
 			runner.Execute("tap TitleScene.OnPlayButtonClick");
-			Assert.True(_WaitUntil(runner, () => _State() == "Scenario", 20f));
-			Assert.Contains(_Text("SCENARIO_STAGE1").Replace("\n", "\\n"), runner.Show());
-			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 10f));
+			Assert.True(WaitUntil(runner, () => _State() == "Scenario", 20f));
+			Assert.Contains(Text("SCENARIO_STAGE1").Replace("\n", "\\n"), runner.Show());
+			Assert.True(WaitUntil(runner, () => _State() == "Idle", 10f));
 			var scene = _Scene();
 			Assert.Equal(new[] { 3, 4, 1 }, new[] { scene.firstWhiteCount, scene.clearBlackCount, scene.firstLife });
 
 			// The player waits at a corner of the ring and the townspeople walk into it.
-			Assert.True(_WaitUntil(runner, () => _State() == "Result", 30f));
+			Assert.True(WaitUntil(runner, () => _State() == "Result", 30f));
 			runner.Wait(3f);
 			Assert.Contains("Infected.", runner.Show());
 			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(1));
@@ -80,7 +70,7 @@ namespace Tests
 			Assert.False(_Actors().inputActor.currentTile.falling);
 
 			runner.Execute("tap ResultContainer.OnClick Play");
-			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 10f));
+			Assert.True(WaitUntil(runner, () => _State() == "Idle", 10f));
 			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
 		}
 
@@ -88,17 +78,17 @@ namespace Tests
 		public void TownspeopleEscapingThroughTheExitFailTheStage()
 		{
 			var runner = this._Play(2);
-			Assert.True(_WaitUntil(runner, () => _State() == "Result", 20f));
+			Assert.True(WaitUntil(runner, () => _State() == "Result", 20f));
 			Assert.True(_Actors().exitActorList.Count >= 3);
 			Assert.Equal(0, _Scene().currentLife);
-			Assert.True(_WaitUntil(runner, () => _Actors().inputActor.currentState == HumanActor.State.Fall, 5f));
+			Assert.True(WaitUntil(runner, () => _Actors().inputActor.currentState == HumanActor.State.Fall, 5f));
 			Assert.True(_Actors().inputActor.currentTile.falling);
 			Assert.Contains("Failed.", runner.Show());
 			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(2));
 			Assert.Equal(2, StageInfo.Instance.GetForwordStage());
 
 			runner.Execute("tap ResultContainer.OnClick Retry");
-			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 10f));
+			Assert.True(WaitUntil(runner, () => _State() == "Idle", 10f));
 			Assert.Empty(_Actors().exitActorList);
 			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
 		}
@@ -113,7 +103,7 @@ namespace Tests
 			runner.Wait(1.5f);
 			Assert.Equal(start + Vector3.up * 3f, player.currentTile.position);
 
-			Assert.True(_WaitUntil(runner, () => _State() != "Idle", 20f));
+			Assert.True(WaitUntil(runner, () => _State() != "Idle", 20f));
 			Assert.Equal(5, _Actors().GetBlackCount());
 			Assert.All(_Actors().actorList, actor => Assert.Equal(HumanActor.Color.Black, actor.color));
 			Assert.NotEmpty(player.recordTimeList);
@@ -127,13 +117,13 @@ namespace Tests
 			var runner = this._Play(5);
 			var counter = _Scene().routeController.tiles.Single(tile => Utility.IsBit(tile.flag, Tile.FlagCounter));
 			Assert.Equal(3, counter.count);
-			Assert.True(_WaitUntil(runner, () => counter.falling, 20f));
+			Assert.True(WaitUntil(runner, () => counter.falling, 20f));
 			Assert.Equal(0, counter.count);
 			Assert.False(counter.isMove);
 			Assert.False(counter.counter.IsActive());
 
 			// Only the three that crossed it get out; time runs out with too few infected.
-			Assert.True(_WaitUntil(runner, () => _State() == "Result", 40f));
+			Assert.True(WaitUntil(runner, () => _State() == "Result", 40f));
 			Assert.Equal(3, _Actors().exitActorList.Count);
 			Assert.Equal(1, _Scene().currentLife);
 			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(5));
@@ -144,7 +134,7 @@ namespace Tests
 		{
 			var runner = this._Play(8);
 			runner.Execute("slide right");
-			Assert.True(_WaitUntil(runner, () => _State() != "Idle", 10f));
+			Assert.True(WaitUntil(runner, () => _State() != "Idle", 10f));
 			Assert.True(_Scene().routeController.playerDead);
 			Assert.Equal(HumanActor.State.Fall, _Actors().inputActor.currentState);
 			Assert.True(_Actors().GetRestHumanCount() > 0);
@@ -200,9 +190,9 @@ namespace Tests
 			Assert.Equal(0.75f, GameSingleton<SoundManager>.Instance.volume.SE);
 
 			runner.Execute("tap MenuContainer.OnClick 5");
-			runner.Execute("click " + _Text("DIALOG_YES"));
+			runner.Execute("click " + Text("DIALOG_YES"));
 			Assert.False(_Scene().pause);
-			Assert.True(_WaitUntil(runner, () => _State() == "Result", 5f));
+			Assert.True(WaitUntil(runner, () => _State() == "Result", 5f));
 			Assert.Equal(2, _Scene().clearFlag);
 		}
 
@@ -213,12 +203,12 @@ namespace Tests
 			var scene = _Scene();
 			runner.Execute("tap MenuContainer.OnMenuButton");
 			runner.Execute("tap MenuContainer.OnClick 0");
-			runner.Execute("click " + _Text("DIALOG_YES"));
-			Assert.True(_WaitUntil(runner, () => _State() == "Idle" && _Scene() != scene, 10f));
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => _State() == "Idle" && _Scene() != scene, 10f));
 			runner.Execute("tap MenuContainer.OnMenuButton");
 			runner.Execute("tap MenuContainer.OnClick 1");
-			runner.Execute("click " + _Text("DIALOG_YES"));
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 10f));
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 10f));
 		}
 
 		[Fact]
@@ -226,20 +216,20 @@ namespace Tests
 		{
 			var runner = this._Play(6, () => PlayerPrefsEx.SetInt("GameSceneStage6", 0));
 			Assert.Equal("Script", _State());
-			while (_WaitUntil(runner, () => _State() != "Script" || runner.Show().Contains(_Text("DIALOG_OK")), 3f) && _State() == "Script")
+			while (WaitUntil(runner, () => _State() != "Script" || runner.Show().Contains(Text("DIALOG_OK")), 3f) && _State() == "Script")
 			{
-				runner.Execute("click " + _Text("DIALOG_OK"));
+				runner.Execute("click " + Text("DIALOG_OK"));
 			}
 			Assert.Equal("Telop", _State());
 			Assert.Contains("titleText: Infect6", runner.Show());
-			Assert.True(_WaitUntil(runner, () => _State() == "Idle", 5f));
+			Assert.True(WaitUntil(runner, () => _State() == "Idle", 5f));
 			Assert.All(_Actors().actorList, actor => Assert.Equal(1.5f, actor.fastSpeed));
 			Assert.Equal(1, PlayerPrefsEx.GetInt("GameSceneStage6"));
 
 			runner.Execute("tap MenuContainer.OnMenuButton");
 			runner.Execute("tap MenuContainer.OnClick 0");
-			runner.Execute("click " + _Text("DIALOG_YES"));
-			Assert.True(_WaitUntil(runner, () => _State() == "Telop", 10f));
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => _State() == "Telop", 10f));
 		}
 
 		[Fact]
@@ -247,7 +237,7 @@ namespace Tests
 		{
 			var runner = this._Play(7);
 			runner.Execute("slide down");
-			Assert.True(_WaitUntil(runner, () => _Scene().reviewDialog.IsActive(), 40f));
+			Assert.True(WaitUntil(runner, () => _Scene().reviewDialog.IsActive(), 40f));
 			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(7));
 			runner.Execute("tap ReviewDialog.OnClickYes");
 			runner.Wait(1f);
@@ -260,8 +250,8 @@ namespace Tests
 		{
 			var runner = this._Play(12);
 			runner.Execute("slide right");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "EndingScene", 40f));
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene", 20f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "EndingScene", 40f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 20f));
 			Assert.Equal(12, StageInfo.Instance.GetForwordStage());
 			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(12));
 		}
@@ -270,7 +260,7 @@ namespace Tests
 		public void StageInfoOpensStagesUpToTheLastThenReportsTheEnding()
 		{
 			var runner = new Runner(this.dataPath);
-			Assert.True(_WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
 			Assert.Equal(60, StageInfo.Instance.GetStageModel(1).time);
 			Assert.Equal(100, StageInfo.Instance.GetStageModel(1).clearPercent);
 			StageInfo.Instance.SetResult(3, StageInfo.Result.Clear);

@@ -19,6 +19,7 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests
 {
@@ -26,31 +27,18 @@ namespace Tests
 	[Collection("Engine")]
 	public class StageSelectTests
 	{
-		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "views-" + Guid.NewGuid().ToString("N"));
+		private readonly string dataPath = TestSupport.NewDataPath();
 
 		/// <summary>Boots with fresh save data, lets prepare set the progress on the title, then opens the stage select.</summary>
 		private Runner _StageSelect(Action prepare)
 		{
 			var runner = new Runner(this.dataPath);
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene" && runner.Find<TitleScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene" && runner.Find<TitleScene>() != null, 5f));
 			prepare();
 			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
 			runner.Wait(1f);
 			return runner;
-		}
-
-		private static bool _WaitUntil(Runner runner, Func<bool> condition, float seconds)
-		{
-			for (float time = 0f; time < seconds; time += 0.1f)
-			{
-				if (condition())
-				{
-					return true;
-				}
-				runner.Wait(0.1f);
-			}
-			return condition();
 		}
 
 		private static StageFrameContainer[] _Frames()
@@ -66,16 +54,6 @@ namespace Tests
 		private static StageFrameContainer _Frame(int stage)
 		{
 			return _Frames().Single(frame => _Texts(frame).Contains(stage.ToString()));
-		}
-
-		private static string _Text(string key, params object[] args)
-		{
-			return GameSingleton<LocalizeManager>.Instance.GetText(key, args);
-		}
-
-		private static T _Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		private static int _Int(GameConfig.SaveKey key)
@@ -105,10 +83,10 @@ namespace Tests
 			Assert.Equal(new[] { _Frame(35) }, frames.Where(frame => frame.transform.Find("forwordMarker").gameObject.activeSelf));
 
 			string shown = runner.Execute("show");
-			Assert.Contains(_Text("STAGE_SELECT_MENU_USERID", UserIdManager.Instance.userId, Application.version), shown);
+			Assert.Contains(Text("STAGE_SELECT_MENU_USERID", UserIdManager.Instance.userId, Application.version), shown);
 			Assert.Contains("fastItemCountText: x3", shown);
 			Assert.Contains("pointCounttext: :42", shown);
-			Assert.True(_Field<Component>(runner.Find<StageSelectScene>(), "collectionButton").gameObject.activeSelf);
+			Assert.True(Field<Component>(runner.Find<StageSelectScene>(), "collectionButton").gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -122,12 +100,12 @@ namespace Tests
 
 			Assert.Equal(11, StageInfo.Instance.GetForwordStage());
 			Assert.Equal(11, _Frames().Length);
-			Assert.Contains(_Text("STAGE_SELECT_DIALOG_OPEN_NEW_STAGE", 11), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_DIALOG_OPEN_NEW_STAGE", 11), runner.Execute("show"));
 
 			// The new-stage message and the script's texts are answered; the script ends in the collection.
-			Assert.True(_WaitUntil(runner, () =>
+			Assert.True(WaitUntil(runner, () =>
 			{
-				runner.Execute("click " + _Text("DIALOG_OK"));
+				runner.Execute("click " + Text("DIALOG_OK"));
 				return runner.Find<CollectionDialog>() != null;
 			}, 10f));
 			Assert.False(SceneSingleton<ScriptEngine>.Instance.IsExistLabel("StageSelectSceneStage10"));
@@ -148,8 +126,8 @@ namespace Tests
 				PlayerPrefsEx.SetInt("StageSelectSceneStage10", 1);
 			});
 			var scene = runner.Find<StageSelectScene>();
-			var left = _Field<GameObject>(scene, "leftButton");
-			var right = _Field<GameObject>(scene, "rightButton");
+			var left = Field<GameObject>(scene, "leftButton");
+			var right = Field<GameObject>(scene, "rightButton");
 			// The screen opens on the last page.
 			Assert.True(left.activeSelf);
 			Assert.False(right.activeSelf);
@@ -166,7 +144,7 @@ namespace Tests
 			runner.Execute("tap StageSelectScene.OnClickLeft");
 			runner.Wait(1f);
 			Assert.False(left.activeSelf);
-			Assert.Equal(0, _Field<int>(scene, "currentPage"));
+			Assert.Equal(0, Field<int>(scene, "currentPage"));
 		}
 
 		[Fact]
@@ -177,13 +155,13 @@ namespace Tests
 				StageInfo.Instance.SetForwordStage(3);
 				PlayerPrefsEx.SetInt(GameConfig.SaveKey.MovieInterval.ToString(), 2);
 			});
-			var dialog = _Field<StageStartDialog>(runner.Find<StageSelectScene>(), "stageStartDialog");
+			var dialog = Field<StageStartDialog>(runner.Find<StageSelectScene>(), "stageStartDialog");
 
 			runner.Execute("click 2");
 			Assert.True(dialog.IsActive());
-			Assert.Contains(_Text("STAGE_SELECT_DIALOG_START_MESSAGE", 2), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_DIALOG_START_MESSAGE", 2), runner.Execute("show"));
 			// The video start stays off while the interval is above 0.
-			Assert.False(_Field<Button>(dialog, "movieButton").interactable);
+			Assert.False(Field<Button>(dialog, "movieButton").interactable);
 			runner.Execute("tap StageStartDialog.OnClickCancelButton");
 			runner.Wait(0.5f);
 			Assert.False(dialog.IsActive());
@@ -191,12 +169,12 @@ namespace Tests
 
 			runner.Execute("click 2");
 			runner.Execute("tap StageStartDialog.OnClickItemFastButton");
-			runner.Execute("click " + _Text("DIALOG_YES"));
+			runner.Execute("click " + Text("DIALOG_YES"));
 			Assert.Equal(2, _Int(GameConfig.SaveKey.FastItemCount));
 			Assert.Equal(1, _Int(GameConfig.SaveKey.MovieInterval));
 			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
 
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 5f));
 			runner.Wait(0.5f);
 			Assert.True(runner.Find<ZombieScene>().speedButton.activeSelf);
 		}
@@ -205,14 +183,14 @@ namespace Tests
 		public void VideoStartArmsTheSpeedUpAndSetsTheIntervalToThree()
 		{
 			var runner = this._StageSelect(() => StageInfo.Instance.SetForwordStage(2));
-			Assert.True(_WaitUntil(runner, () => GameSingleton<AdVideoManager>.Instance.IsReady(), 5f));
+			Assert.True(WaitUntil(runner, () => GameSingleton<AdVideoManager>.Instance.IsReady(), 5f));
 
 			runner.Execute("click 1");
-			Assert.True(_Field<Button>(runner.Find<StageStartDialog>(), "movieButton").interactable);
+			Assert.True(Field<Button>(runner.Find<StageStartDialog>(), "movieButton").interactable);
 			runner.Execute("tap StageStartDialog.OnClickMovieFastButton");
-			runner.Execute("click " + _Text("DIALOG_YES"));
+			runner.Execute("click " + Text("DIALOG_YES"));
 
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 10f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 10f));
 			// Set to 3 by the video, then lowered by the start.
 			Assert.Equal(2, _Int(GameConfig.SaveKey.MovieInterval));
 			runner.Wait(0.5f);
@@ -233,34 +211,34 @@ namespace Tests
 
 			var buttons = UnityEngine.Object.FindObjectsOfType<CubicItemButton>().OrderBy(button => button.id).ToArray();
 			Assert.Equal(new[] { 1, 2, 3, 4, 5 }, buttons.Select(button => button.id));
-			Assert.Equal(new[] { "Buied", "Buiable", "UnBuy" }, buttons.Take(3).Select(button => _Field<Text>(button, "stateText").text));
+			Assert.Equal(new[] { "Buied", "Buiable", "UnBuy" }, buttons.Take(3).Select(button => Field<Text>(button, "stateText").text));
 
-			runner.Execute("click " + _Text("COLLECTION_CUBE_4"));
-			Assert.Contains(_Text("STAGE_SELECT_COLLECT_CANNOT"), runner.Execute("show"));
-			runner.Execute("click " + _Text("DIALOG_OK"));
+			runner.Execute("click " + Text("COLLECTION_CUBE_4"));
+			Assert.Contains(Text("STAGE_SELECT_COLLECT_CANNOT"), runner.Execute("show"));
+			runner.Execute("click " + Text("DIALOG_OK"));
 			Assert.Equal(50, _Int(GameConfig.SaveKey.CurrentPoint));
 
-			runner.Execute("click " + _Text("COLLECTION_CUBE_2"));
-			Assert.Contains(_Text("STAGE_SELECT_COLLECT_DIALOG_BUY", 30), runner.Execute("show"));
-			runner.Execute("click " + _Text("DIALOG_YES"));
-			runner.Execute("click " + _Text("DIALOG_OK"));
+			runner.Execute("click " + Text("COLLECTION_CUBE_2"));
+			Assert.Contains(Text("STAGE_SELECT_COLLECT_DIALOG_BUY", 30), runner.Execute("show"));
+			runner.Execute("click " + Text("DIALOG_YES"));
+			runner.Execute("click " + Text("DIALOG_OK"));
 			runner.Wait(1f);
 			Assert.Equal(20, _Int(GameConfig.SaveKey.CurrentPoint));
-			Assert.Equal("20", _Field<Text>(runner.Find<CollectionDialog>(), "totalPointText").text);
+			Assert.Equal("20", Field<Text>(runner.Find<CollectionDialog>(), "totalPointText").text);
 			Assert.Equal(2, _Int(GameConfig.SaveKey.CurrentBgSheetIndex));
 
 			// An owned skin is selected at once, without a dialog.
-			runner.Execute("click " + _Text("COLLECTION_CUBE_1"));
+			runner.Execute("click " + Text("COLLECTION_CUBE_1"));
 			Assert.Equal(1, _Int(GameConfig.SaveKey.CurrentBgSheetIndex));
 			Assert.False(SceneSingleton<DialogManager>.Instance.IsActive());
-			runner.Execute("click " + _Text("COLLECTION_CUBE_2"));
+			runner.Execute("click " + Text("COLLECTION_CUBE_2"));
 			Assert.Equal(2, _Int(GameConfig.SaveKey.CurrentBgSheetIndex));
 
 			runner.Execute("tap CollectionDialog.OnClickCancel");
 			runner.Wait(0.5f);
 			runner.Execute("click 1");
 			runner.Execute("tap StageStartDialog.OnClickNormalButton");
-			Assert.True(_WaitUntil(runner, () => runner.Find<ZombieScene>() != null && runner.Find<ZombieScene>().bgSheetName != string.Empty, 10f));
+			Assert.True(WaitUntil(runner, () => runner.Find<ZombieScene>() != null && runner.Find<ZombieScene>().bgSheetName != string.Empty, 10f));
 			Assert.Equal("bg2Sheet", runner.Find<ZombieScene>().bgSheetName);
 		}
 
@@ -268,14 +246,14 @@ namespace Tests
 		public void MenuOpensAndClosesByItsButtonsAndTheBackKey()
 		{
 			var runner = this._StageSelect(() => { });
-			var menu = _Field<StageSelectMenuContainer>(runner.Find<StageSelectScene>(), "stageSelectMenuContainer");
+			var menu = Field<StageSelectMenuContainer>(runner.Find<StageSelectScene>(), "stageSelectMenuContainer");
 			Assert.False(menu.IsActive());
 
 			runner.Execute("tap StageSelectScene.OnClickMenu");
 			Assert.True(menu.IsActive());
 			runner.Execute("tap StageSelectMenuContainer.OnClickBlood");
 			Assert.Equal(0, _Int(GameConfig.SaveKey.BloodEffectOff));
-			Assert.Contains(_Text("STAGE_SELECT_MENU_BLOOD", "ON"), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_MENU_BLOOD", "ON"), runner.Execute("show"));
 			runner.Execute("tap StageSelectMenuContainer.OnClickBGM");
 			Assert.Contains("BGM: 75%", runner.Execute("show"));
 			runner.Execute("tap StageSelectMenuContainer.OnCancel");
@@ -313,23 +291,23 @@ namespace Tests
 				PlayerPrefsEx.SetInt("GameSceneStage6", 1);
 			});
 			runner.Execute("click チュートリReset");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
 			Assert.Equal(0, PlayerPrefsEx.GetInt("GameSceneStage6"));
 
 			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
 			// The reboot saves the masters to the device again.
 			string master = Path.Combine(Application.persistentDataPath, "Masters", "CubeItemMaster.json");
 			File.WriteAllText(master, "{}");
 			runner.Execute("click MasterReload");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
 			Assert.Contains("COLLECTION_CUBE_1", File.ReadAllText(master));
 			Assert.Equal(1, _Int(GameConfig.SaveKey.MaterForceUpdated));
 
 			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
 			runner.Execute("click StageReset");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
 			// The title starts a cleared progress over at stage 1.
 			Assert.Equal(1, StageInfo.Instance.GetForwordStage());
 			Assert.Equal(StageInfo.Result.None, StageInfo.Instance.GetResult(5));

@@ -17,6 +17,7 @@ using Client.Game.Scene;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests
 {
@@ -35,43 +36,20 @@ namespace Tests
 			}
 		}
 
-		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "coreb-" + Guid.NewGuid().ToString("N"));
+		private readonly string dataPath = TestSupport.NewDataPath();
 
 		/// <summary>Boots into the title with fresh save data.</summary>
 		private Runner _Title()
 		{
 			var runner = new Runner(this.dataPath);
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene" && runner.Find<TitleScene>() != null, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene" && runner.Find<TitleScene>() != null, 5f));
 			runner.Wait(1f);
 			return runner;
-		}
-
-		private static bool _WaitUntil(Runner runner, Func<bool> condition, float seconds)
-		{
-			for (float time = 0f; time < seconds; time += 0.1f)
-			{
-				if (condition())
-				{
-					return true;
-				}
-				runner.Wait(0.1f);
-			}
-			return condition();
-		}
-
-		private static string _Text(string key, params object[] args)
-		{
-			return GameSingleton<LocalizeManager>.Instance.GetText(key, args);
 		}
 
 		private static string _SourceFolder([CallerFilePath] string testFile = "")
 		{
 			return Path.Combine(Path.GetDirectoryName(testFile), "..", "src");
-		}
-
-		private static T _Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		[Fact]
@@ -83,12 +61,12 @@ namespace Tests
 			runner.Execute("back");
 			Assert.Single(Regex.Matches(runner.Execute("show"), "アプリを終了しますか？"));
 
-			runner.Execute("click " + _Text("DIALOG_NO"));
+			runner.Execute("click " + Text("DIALOG_NO"));
 			Assert.False(runner.Quit);
 			Assert.False(SceneSingleton<DialogManager>.Instance.IsActive());
 
 			runner.Execute("back");
-			runner.Execute("click " + _Text("DIALOG_YES"));
+			runner.Execute("click " + Text("DIALOG_YES"));
 			Assert.True(runner.Quit);
 		}
 
@@ -97,11 +75,11 @@ namespace Tests
 		{
 			var runner = this._Title();
 			runner.Execute("tap TitleScene.OnPlayButtonClick");
-			string opening = _Text("TITLE_OPENING").Split('\n')[0];
-			Assert.True(_WaitUntil(runner, () => runner.Execute("show").Contains(opening), 10f));
+			string opening = Text("TITLE_OPENING").Split('\n')[0];
+			Assert.True(WaitUntil(runner, () => runner.Execute("show").Contains(opening), 10f));
 			Assert.Equal("TitleScene", runner.SceneName);
 
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "ZombieScene", 8f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "ZombieScene", 8f));
 			Assert.Equal(1, StageInfo.Instance.GetCurrentStage());
 		}
 
@@ -112,8 +90,8 @@ namespace Tests
 			StageInfo.Instance.SetForwordStage(3);
 			StageInfo.Instance.SetCurrentStage(3);
 			runner.Execute("tap TitleScene.OnPlayButtonClick");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 10f));
-			Assert.DoesNotContain(_Text("TITLE_OPENING").Split('\n')[0], runner.Execute("show"));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 10f));
+			Assert.DoesNotContain(Text("TITLE_OPENING").Split('\n')[0], runner.Execute("show"));
 		}
 
 		[Fact]
@@ -122,19 +100,19 @@ namespace Tests
 			var runner = this._Title();
 			var title = runner.Find<TitleScene>();
 			// The first boot turns the blood effect off.
-			Assert.Contains(_Text("STAGE_SELECT_MENU_BLOOD", "OFF"), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_MENU_BLOOD", "OFF"), runner.Execute("show"));
 
 			runner.Execute("tap TitleScene.OnClickMenu 3");
 			Assert.Equal(0, PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString()));
-			Assert.Contains(_Text("STAGE_SELECT_MENU_BLOOD", "ON"), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_MENU_BLOOD", "ON"), runner.Execute("show"));
 
 			runner.Execute("tap TitleScene.OnClickMenu 0");
-			Assert.True(_Field<GameObject>(title, "debugMenu").activeSelf);
+			Assert.True(Field<GameObject>(title, "debugMenu").activeSelf);
 			runner.Execute("tap TitleScene.OnClickMenu 7");
-			Assert.False(_Field<GameObject>(title, "debugMenu").activeSelf);
+			Assert.False(Field<GameObject>(title, "debugMenu").activeSelf);
 
 			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 3f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 3f));
 		}
 
 		[Fact]
@@ -144,24 +122,24 @@ namespace Tests
 			int tickets = PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString());
 
 			runner.Execute("tap TitleScene.OnClickMenu 4");
-			Assert.Contains(_Text("DIALOG_PRESENT_INPUT"), runner.Execute("show"));
+			Assert.Contains(Text("DIALOG_PRESENT_INPUT"), runner.Execute("show"));
 			runner.Execute("type 2017");
 			runner.Execute("click OK");
-			Assert.Contains(_Text("DIALOG_PRESENT_FAILED"), runner.Execute("show"));
+			Assert.Contains(Text("DIALOG_PRESENT_FAILED"), runner.Execute("show"));
 			runner.Execute("click OK");
 			Assert.Equal(tickets, PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString()));
 
 			runner.Execute("tap TitleScene.OnClickMenu 4");
 			runner.Execute("type 2018");
 			runner.Execute("click OK");
-			Assert.Contains(_Text("DIALOG_PRESENT_SUCCESS"), runner.Execute("show"));
+			Assert.Contains(Text("DIALOG_PRESENT_SUCCESS"), runner.Execute("show"));
 			runner.Execute("click OK");
 			Assert.Equal(tickets + 5, PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString()));
-			Assert.False(_Field<GameObject>(runner.Find<TitleScene>(), "menuPresent").activeSelf);
+			Assert.False(Field<GameObject>(runner.Find<TitleScene>(), "menuPresent").activeSelf);
 
 			// A second start keeps the entry hidden.
 			runner = this._Title();
-			Assert.False(_Field<GameObject>(runner.Find<TitleScene>(), "menuPresent").activeSelf);
+			Assert.False(Field<GameObject>(runner.Find<TitleScene>(), "menuPresent").activeSelf);
 		}
 
 		[Fact]
@@ -171,7 +149,7 @@ namespace Tests
 			StageInfo.Instance.SetForwordStage(4);
 			StageInfo.Instance.SetCurrentStage(4);
 			runner.Execute("tap TitleScene.OnClickMenu 100");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene" && StageInfo.Instance.GetCurrentStage() == 1, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene" && StageInfo.Instance.GetCurrentStage() == 1, 5f));
 			Assert.Equal(1, StageInfo.Instance.GetForwordStage());
 		}
 
@@ -186,12 +164,12 @@ namespace Tests
 			StageInfo.Instance.SetForwordStage(4);
 			StageInfo.Instance.SetCurrentStage(4);
 			runner.Execute("click 進捗Reset");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "BootScene", 3f));
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "TitleScene" && StageInfo.Instance.GetCurrentStage() == 1, 5f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "BootScene", 3f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene" && StageInfo.Instance.GetCurrentStage() == 1, 5f));
 
 			runner.Wait(1f);
 			runner.Execute("click StageSelect");
-			Assert.True(_WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 3f));
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 3f));
 		}
 
 		[Fact]
@@ -202,14 +180,14 @@ namespace Tests
 			int selected = -1;
 			dialogs.ShowYesNoDialog("t", "question", result => selected = result);
 			Assert.True(dialogs.IsActive());
-			runner.Execute("click " + _Text("DIALOG_NO"));
+			runner.Execute("click " + Text("DIALOG_NO"));
 			Assert.Equal(0, selected);
 			Assert.False(dialogs.IsActive());
 
 			string typed = null;
 			dialogs.ShowInputDialog("t", "input", (result, text) => { selected = result; typed = text; });
 			runner.Execute("type abc");
-			runner.Execute("click " + _Text("DIALOG_CANCEL"));
+			runner.Execute("click " + Text("DIALOG_CANCEL"));
 			Assert.Equal((0, "abc"), (selected, typed));
 
 			// IsActive(true) also counts the scene's open dialogs of other kinds.
@@ -235,7 +213,7 @@ namespace Tests
 
 			bool ended = false;
 			engine.Play("StageSelectSceneStage10", () => ended = true);
-			Assert.True(_WaitUntil(runner, () => runner.Execute("show").Contains(_Text("SCRIPT_STAGE_SELECT_STAGE10_1")), 2f));
+			Assert.True(WaitUntil(runner, () => runner.Execute("show").Contains(Text("SCRIPT_STAGE_SELECT_STAGE10_1")), 2f));
 			runner.Execute("click OK");
 			Assert.Null(probe.called);
 			runner.Execute("click OK");

@@ -16,14 +16,6 @@ namespace Client.Game.Controller.Timer
 		private static Dictionary<string, int> intervalList = new Dictionary<string, int>();
 
 		/// <summary>
-		/// 動画を見た時刻を保存します。
-		/// </summary>
-		public static void SetWatchedTime(string key)
-		{
-			PlayerPrefsEx.SetLong(SaveKey.AdWatchedTime.ToString() + key, Utility.GetUnixTime());
-		}
-
-		/// <summary>
 		/// 最後に見てからinterval秒経つまでの残り秒数(過ぎていれば0)。
 		/// </summary>
 		public static int GetRestTime(string key, int interval)

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Client.Framework.Core;
+using Client.Framework.Localization;
+using Host;
+
+namespace Tests
+{
+	/// <summary>What the tests share: fresh save data, waiting on the host's frames, texts and private fields.</summary>
+	public static class TestSupport
+	{
+		public static string NewDataPath()
+		{
+			return Path.Combine(Path.GetTempPath(), "zombie-test-" + Guid.NewGuid().ToString("N"));
+		}
+
+		/// <summary>Runs frames until the condition holds or the seconds are over.</summary>
+		public static bool WaitUntil(Runner runner, Func<bool> condition, float seconds)
+		{
+			for (float time = 0f; time < seconds && !condition(); time += 0.1f)
+			{
+				runner.Wait(0.1f);
+			}
+			return condition();
+		}
+
+		public static string Text(string key, params object[] args)
+		{
+			return GameSingleton<LocalizeManager>.Instance.GetText(key, args);
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+	}
+}
