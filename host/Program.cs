@@ -102,7 +102,6 @@ namespace Host
 						InputField field = ActiveObjects().SelectMany(o => o.GetComponents<InputField>()).OrderBy(f => f.GetInstanceID()).LastOrDefault()
 							?? throw new ArgumentException("no input field");
 						field.text = rest;
-						field.onEndEdit.Invoke(rest);
 						break;
 					case "back":
 						Input.PressKey(KeyCode.Escape);
@@ -156,7 +155,7 @@ namespace Host
 		/// <summary>"scene: NAME", then every active Text as "path: text".</summary>
 		public string Show()
 		{
-			return "scene: " + SceneName + "\n" + string.Concat(ActiveObjects().SelectMany(go => go.GetComponents<Text>().Where(t => t.enabled)
+			return "scene: " + SceneName + "\n" + string.Concat(ActiveObjects().SelectMany(go => go.GetComponents<Text>()
 				.Select(t => EngineLoop.PathOf(go) + ": " + t.text.Replace("\n", "\\n") + "\n")));
 		}
 
@@ -167,12 +166,11 @@ namespace Host
 			return EngineLoop.Objects.Where(o => o.transform.parent == null).SelectMany(Walk).ToList();
 		}
 
-		/// <summary>The active component of that type (short or full name), else of a subclass, else an inactive one of the scene.</summary>
+		/// <summary>The active component of that type (short or full name), else an inactive one of the scene.</summary>
 		static Component FindComponent(string typeName)
 		{
-			bool Named(Type t, bool derived) => t != null && (t.Name == typeName || t.FullName == typeName || (derived && Named(t.BaseType, true)));
-			List<Component> all = EngineLoop.Objects.Where(o => !EngineLoop.IsPrefab(o)).SelectMany(o => o.GetComponents<Component>()).ToList();
-			return new[] { false, true }.SelectMany(derived => all.Where(c => Named(c.GetType(), derived))).OrderBy(c => !c.gameObject.activeInHierarchy).FirstOrDefault();
+			return EngineLoop.Objects.Where(o => !EngineLoop.IsPrefab(o)).SelectMany(o => o.GetComponents<Component>())
+				.Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).OrderBy(c => !c.gameObject.activeInHierarchy).FirstOrDefault();
 		}
 
 		/// <summary>`tap Type.Method args`: the public method on FindComponent's component, the words converted to its parameters.</summary>
@@ -187,11 +185,7 @@ namespace Host
 				object[] values = Arguments(method.GetParameters(), words.Skip(1).ToArray());
 				if (values != null)
 				{
-					object result = method.Invoke(component, values);
-					if (method.ReturnType != typeof(void))
-					{
-						current.WriteLine(Convert.ToString(result, CultureInfo.InvariantCulture) ?? "null");
-					}
+					method.Invoke(component, values);
 					return;
 				}
 			}
@@ -231,7 +225,7 @@ namespace Host
 		/// <summary>The topmost (last in drawing order) active, interactable Button whose child Text reads the label.</summary>
 		void Click(string label)
 		{
-			Button button = ActiveObjects().Select(o => o.GetComponent<Button>()).LastOrDefault(b => b != null && b.enabled && b.interactable && b.GetComponentsInChildren<Text>().Any(t => t.text == label))
+			Button button = ActiveObjects().Select(o => o.GetComponent<Button>()).LastOrDefault(b => b != null && b.interactable && b.GetComponentsInChildren<Text>().Any(t => t.text == label))
 				?? throw new ArgumentException("no button " + label);
 			button.onClick.Invoke();
 		}
@@ -245,7 +239,7 @@ namespace Host
 			var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
 			for (int step = 0; step < 4; step++)
 			{
-				Input.SetTouches(new Touch { position = centre + way * (100f * Math.Min(step, 2)), deltaPosition = step is 1 or 2 ? way * 100f : Vector2.zero, phase = new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Ended }[step] });
+				Input.SetTouches(new Touch { position = centre + way * (100f * Math.Min(step, 2)), phase = new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Ended }[step] });
 				if (step < 3)
 				{
 					Frames(1);

@@ -29,20 +29,17 @@ namespace Host
 		};
 
 		/// <summary>Prefab field → what its prefab carries: "Type" on its root, "a/b:Type" on a child at that path.
-		/// Another "...Prefab" field carries the type named like it without "Prefab" (CubicItemButtonPrefab).</summary>
+		/// Another "...Prefab" field carries the type named like it without "Prefab" (effectCounterPrefab), if any.</summary>
 		public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
 		{
 			["zombiePrefab"] = new[] { "HumanActor" },
 			["framePrefab"] = new[] { "StageFrameContainer" },
-			["effectCounterPrefab"] = new[] { "EffectCounter" },
-			["effectExitPrefab"] = new[] { "EffectExit" },
 			["stageSheetPrefab"] = new[] { "SystemBehaviour" },
 			["effectArrowPrefab"] = new[] { "SpriteRenderer" },
 			["effectStopPrefab"] = new[] { "SpriteRenderer" },
 			["effectWarpPrefab"] = new[] { "SpriteRenderer" },
 			["inputHumanArrowPrefab"] = new[] { "Position/ArrowSprite:SpriteRenderer" },
 			["dollPrefab"] = new[] { "AnimationObserver", "Body:SkinnedMeshRenderer" },
-			["boxPrefab"] = new string[0],
 			["InventoryNonRecievedButtonPrefab"] = new[] { "InventoryButtonList" },
 			["InventoryRecievedButtonPrefab"] = new[] { "InventoryButtonList" },
 		};
@@ -51,7 +48,7 @@ namespace Host
 		public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int> { ["buttonList"] = 8 };
 
 		/// <summary>Fields whose object a scene holds hidden; components deriving from AnimationDialog start hidden too.</summary>
-		public static readonly HashSet<string> Hidden = new HashSet<string> { "debugMenu", "openingBg", "menuRoot", "root", "stageSelectMenuContainer" };
+		public static readonly HashSet<string> Hidden = new HashSet<string> { "debugMenu", "openingBg", "menuRoot", "root", "stageSelectMenuContainer", "resultContainer", "startTelop", "failedTelop", "clearTelop" };
 
 		/// <summary>Where a missing class is reported.</summary>
 		public static TextWriter Log = TextWriter.Null;
@@ -138,7 +135,6 @@ namespace Host
 			{
 				bool prefab = name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
 				GameObject made = prefab ? MakePrefab(name, depth) : Child(owner, name);
-				type = type == typeof(Graphic) || type == typeof(MaskableGraphic) ? typeof(Image) : type == typeof(Renderer) ? typeof(SpriteRenderer) : type;
 				made.SetActive(prefab || !(Hidden.Contains(name) || StartsHidden(type)));
 				return type == typeof(GameObject) ? made : type.IsAbstract ? null : made.GetComponent(type) ?? Equip(made, type, depth);
 			}
@@ -148,7 +144,7 @@ namespace Host
 		}
 
 		/// <summary>Adds the component with what a scene's widget of that kind carries (a Button its Image and label
-		/// Text, a ScrollRect its content), then fills it.</summary>
+		/// Text), then fills it.</summary>
 		static Component Equip(GameObject target, Type type, int depth)
 		{
 			Component component = target.AddComponent(type);
@@ -156,10 +152,6 @@ namespace Host
 			{
 				target.AddComponent<Image>();
 				Child(target, "Text").AddComponent<Text>();
-			}
-			if (component is ScrollRect scroll)
-			{
-				scroll.content = (RectTransform)Child(target, "Content").transform;
 			}
 			Fill(component, depth + 1);
 			return component;

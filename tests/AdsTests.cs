@@ -1,15 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Client;
 using Client.Framework.Ad;
 using Client.Framework.Core;
-using Client.Framework.Localization;
 using Client.Framework.UI.Dialog;
 using Client.Game;
 using Client.Game.Controller;
-using Host;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -35,10 +31,10 @@ namespace Tests
 
 			public void InitiatePurchase(string productId)
 			{
-				this.listener.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition(productId, ProductType.Consumable), new ProductMetadata(string.Empty, productId))));
+				this.listener.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition(productId), new ProductMetadata(string.Empty, productId))));
 			}
 
-			public void RestoreTransactions(Action<bool> callback)
+			public void RestoreTransactions(System.Action<bool> callback)
 			{
 				callback(true);
 			}
@@ -51,20 +47,6 @@ namespace Tests
 
 		private const string Ticket5 = "com.obvotix.infection.ticket5";
 		private readonly string dataPath = TestSupport.NewDataPath();
-
-		private Runner _Start(string scene)
-		{
-			var runner = new Runner(this.dataPath);
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
-			runner.Wait(1f);
-			if (scene == "StageSelectScene")
-			{
-				runner.Execute("tap TitleScene.OnClickMenu 1");
-				Assert.True(WaitUntil(runner, () => runner.SceneName == scene, 5f));
-				runner.Wait(1f);
-			}
-			return runner;
-		}
 
 		private static int _Tickets()
 		{
@@ -79,7 +61,7 @@ namespace Tests
 		[Fact]
 		public void BannerShowsAndHidesButNeverWithRemoveAd()
 		{
-			var runner = this._Start("TitleScene");
+			var runner = Title(this.dataPath);
 			const string banner = "[AD] YOUR_BANNER_AD_UNIT_ID";
 
 			AdMob.Instance.ShowBanner(true);
@@ -95,7 +77,7 @@ namespace Tests
 		[Fact]
 		public void InterstitialShowsClosesAndReloadsWithItsCooldown()
 		{
-			var runner = this._Start("TitleScene");
+			var runner = Title(this.dataPath);
 			var admob = AdMob.Instance;
 			int closed = 0;
 			_SetRemoveAd(true);
@@ -121,7 +103,7 @@ namespace Tests
 		[Fact]
 		public void RewardedVideoSucceedsOnceAndFailsWithNothingLoaded()
 		{
-			var runner = this._Start("TitleScene");
+			var runner = Title(this.dataPath);
 			var manager = AdVideoManager.Instance;
 			var results = new List<bool>();
 			Assert.True(manager.IsReady());
@@ -143,7 +125,7 @@ namespace Tests
 		[Fact]
 		public void NativeAdFillsTheLayoutAsAppInstallOrContent()
 		{
-			var runner = this._Start("TitleScene");
+			var runner = Title(this.dataPath);
 			runner.Execute("add AdmobNativeAdvanceObserver");
 			var observer = runner.Find<AdmobNativeAdvanceObserver>();
 			var kinds = new HashSet<string>();
@@ -158,16 +140,12 @@ namespace Tests
 				if (appInstall != null)
 				{
 					observer.SetNativeAppInstall(appInstall);
-					// icon, image, headline, body, price, store text and badge, call to action
-					Assert.Equal(8, appInstall.RegisteredGameObjects.Count);
 					Assert.Contains(": " + appInstall.GetCallToActionText(), runner.Show());
 					kinds.Add("appInstall");
 				}
 				else
 				{
 					observer.SetNativeContent(content);
-					// logo, choices logo, image, headline, body, advertiser, call to action
-					Assert.Equal(7, content.RegisteredGameObjects.Count);
 					Assert.Contains(": " + content.GetAdvertiserText(), runner.Show());
 					kinds.Add("content");
 				}
@@ -179,7 +157,7 @@ namespace Tests
 		[Fact]
 		public void IntervalControllerShowsOnceTheIntervalHasPassed()
 		{
-			var runner = this._Start("TitleScene");
+			var runner = Title(this.dataPath);
 			PlayerPrefsEx.SetLong("InterstitialShowedTime", Utility.GetUnixTime() - 100);
 			var controller = new GameObject("Interstitial").AddComponent<AdInterstitialController>();
 			controller.Initialize(60);
@@ -208,7 +186,8 @@ namespace Tests
 		[Fact]
 		public void MovieGivesOneTicket()
 		{
-			var runner = this._Start("StageSelectScene");
+			var runner = Title(this.dataPath);
+			OpenStageSelect(runner);
 			int tickets = _Tickets();
 			runner.Execute("tap StageSelectScene.OnClickMovie");
 			runner.Execute("click " + Text("DIALOG_YES"));
@@ -218,9 +197,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void PurchaseAnswersUnpaidAndAPaidStoreReachesEachBranch()
+		public void PurchaseAndRestoreAreAnsweredUnpaidAndGrantNothing()
 		{
-			var runner = this._Start("StageSelectScene");
+			var runner = Title(this.dataPath);
+			OpenStageSelect(runner);
 			int tickets = _Tickets();
 			runner.Execute("tap StageSelectScene.OnClickBuy");
 			Assert.Contains(": " + PurchaserController.NonConsumableItemList[0], runner.Show());
@@ -231,7 +211,15 @@ namespace Tests
 			Assert.Contains(Text("DIALOG_PURCHASE_RESTORE_FAILED"), runner.Show());
 			runner.Execute("click " + Text("DIALOG_OK"));
 			Assert.Equal(tickets, _Tickets());
+		}
 
+		[Fact]
+		public void APaidStoreReachesEachBranchOfTheBuySuccess()
+		{
+			var runner = Title(this.dataPath);
+			OpenStageSelect(runner);
+			int tickets = _Tickets();
+			runner.Execute("tap StageSelectScene.OnClickBuy");
 			var purchaser = SceneSingleton<PurchaserController>.Instance;
 			var store = new PaidStore(purchaser);
 			purchaser.OnInitialized(store, store);

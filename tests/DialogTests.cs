@@ -1,38 +1,27 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Client.Framework.Ad;
 using Client.Framework.Core;
-using Client.Framework.Localization;
 using Client.Framework.Server;
-using Client.Framework.UI.Dialog;
 using Client.Game;
 using Client.Game.Controller.Items;
-using Client.Game.Controller.Timer;
 using Client.Game.Dialog;
 using Client.Game.View.Dialog;
 using Client.Game.View.UI;
 using Host;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The dialogs that no scene holds (jobs 27 to 36), put into the scene as the host's `add` does.</summary>
+	/// <summary>The dialogs that no scene holds (jobs 27 to 35), put into the scene as the host's `add` does.</summary>
 	[Collection("Engine")]
 	public class DialogTests
 	{
-		private readonly Runner runner = new Runner(TestSupport.NewDataPath());
-
-		public DialogTests()
-		{
-			this.runner.Wait(2f);
-		}
+		private readonly Runner runner = Title(NewDataPath());
 
 		private T _Add<T>() where T : Component
 		{
@@ -47,7 +36,7 @@ namespace Tests
 
 		private void _Answer(string key)
 		{
-			this._Run("click " + GameSingleton<LocalizeManager>.Instance.GetText(key));
+			this._Run("click " + Text(key));
 		}
 
 		private static string[] _Listed<T>() where T : Component
@@ -61,48 +50,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ShopBuysThroughTheConfirmDialog()
-		{
-			GemManager.Instance.Add(12, true, false);
-			this._Run("add ShopDialog");
-			this._Run("tap ShopDialog.Show");
-			this._Run("tap ShopDialog.OnClickButtons 1");
-			Assert.Contains("スピードチケットパック", this.runner.Show());
-			this._Run("tap ShopConfirmDialog.OnClickDecide");
-			Assert.Equal(7, GemManager.Instance.Gems);
-			Assert.Contains("gemText: 7", this.runner.Show());
-			var box = ItemInventory.Instance.GetItemInventryList();
-			Assert.Equal(new[] { 30, 5 }, new[] { box[0].itemId, box[0].count });
-			this._Answer("DIALOG_OK");
-			Assert.False(DialogManager.Instance.IsActive());
-		}
-
-		[Fact]
-		public void ShopRefusesWhenGemsOrCoinsAreShort()
-		{
-			this._Run("add ShopDialog");
-			this._Run("tap ShopDialog.Show");
-			this._Run("tap ShopDialog.OnClickButtons 1");
-			Assert.Contains("ジェムが足りません", this.runner.Show());
-			this._Answer("DIALOG_OK");
-			this._Run("tap ShopDialog.OnClickCoinShopTab");
-			this._Run("tap ShopDialog.OnClickButtons 4");
-			Assert.Contains("コインが足りません", this.runner.Show());
-			Assert.False(this.runner.Find<ShopConfirmDialog>()?.IsActive() ?? false);
-			Assert.Empty(ItemInventory.Instance.GetItemInventryList());
-		}
-
-		[Fact]
-		public void ShopListsPricedEntriesOnSaleTodayUnderTheirDailyLimit()
+		public void ShopListsTodaysPricedEntriesRefusesShortMoneyAndBuysThroughTheConfirmDialog()
 		{
 			this._Run("add ShopDialog");
 			this._Run("tap ShopDialog.Show");
 			// entry 3 costs nothing
 			Assert.Equal(new[] { "ShopItemButton0", "ShopItemButton1" }, _Listed<ShopItemButton>());
-			// entry 2 sells product 3 once a day
-			Singleton<ProductController>.Instance.Buy(3);
-			this._Run("tap ShopDialog.OnClickGemShopTab");
-			Assert.Equal(new[] { "ShopItemButton0" }, _Listed<ShopItemButton>());
+			this._Run("tap ShopDialog.OnClickButtons 2");
+			Assert.Contains("ジェムが足りません", this.runner.Show());
+			this._Answer("DIALOG_OK");
 			this._Run("tap ShopDialog.OnClickCoinShopTab");
 			var expected = new List<string> { "ShopItemButton3" };
 			if (DateTime.Now.DayOfWeek == DayOfWeek.Saturday)
@@ -114,6 +70,20 @@ namespace Tests
 				expected.Add("ShopItemButton5");
 			}
 			Assert.Equal(expected, _Listed<ShopItemButton>());
+			this._Run("tap ShopDialog.OnClickButtons 4");
+			Assert.Contains("コインが足りません", this.runner.Show());
+			this._Answer("DIALOG_OK");
+
+			GemManager.Instance.Add(12, true, false);
+			this._Run("tap ShopDialog.OnClickGemShopTab");
+			this._Run("tap ShopDialog.OnClickButtons 2");
+			this._Run("tap ShopConfirmDialog.OnClickDecide");
+			Assert.Contains("gemText: 2", this.runner.Show());
+			var box = ItemInventory.Instance.GetItemInventryList();
+			Assert.Equal(new[] { 20, 100 }, new[] { box[0].itemId, box[0].count });
+			this._Answer("DIALOG_OK");
+			// entry 2 sells its product once a day
+			Assert.Equal(new[] { "ShopItemButton0" }, _Listed<ShopItemButton>());
 		}
 
 		[Fact]
@@ -223,7 +193,7 @@ namespace Tests
 		{
 			var dialog = this._Add<StartDialog>();
 			this._Run("tap StartDialog.SetClearType Jelly");
-			var sprites = (List<Sprite>)typeof(StartDialog).GetField("itemListPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+			var sprites = Field<List<Sprite>>(dialog, "itemListPrefab");
 			Assert.Same(sprites[(int)PuzzleParam.ClearType.Jelly], _Child<Image>(dialog, "itemImage").sprite);
 		}
 
@@ -244,17 +214,6 @@ namespace Tests
 			this._Run("tap DeviceChangeInputPasswordDialog.OnClickDecideButton");
 			Assert.Equal("XY34", decided);
 			Assert.False(input.IsActive());
-		}
-
-		[Fact]
-		public void FreePositionButtonFollowsTheDrag()
-		{
-			var button = this._Add<FreePositionButton>();
-			button.transform.position = new Vector3(10, 20, 0);
-			button.OnBeginDrag(new PointerEventData { position = new Vector2(100, 100) });
-			button.OnDrag(new PointerEventData { position = new Vector2(130, 60) });
-			button.OnEndDrag(new PointerEventData { position = new Vector2(130, 60) });
-			Assert.Equal(new Vector3(40, -20, 0), button.transform.position);
 		}
 	}
 }

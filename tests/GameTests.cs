@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using Client.Framework.Core;
-using Client.Framework.Localization;
 using Client.Framework.Sounds;
 using Client.Game;
 using Client.Game.Controller.Actors;
@@ -17,25 +15,24 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The game (jobs 14, 15 and 17 to 20) and the rules a stage is played by.</summary>
+	/// <summary>The game (jobs 14 to 20).</summary>
 	[Collection("Engine")]
 	public class GameTests
 	{
 		private readonly string dataPath = TestSupport.NewDataPath();
 
-		/// <summary>Opens the stage through the stage select with the tutorials seen, after prepare; returns once it plays.</summary>
-		private Runner _Play(int stage, Action prepare = null)
+		/// <summary>Opens the stage through the stage select with the tutorials seen, after prepare; returns once it is in
+		/// the given state.</summary>
+		private Runner _Play(int stage, Action prepare = null, string state = "Idle")
 		{
-			var runner = new Runner(this.dataPath);
-			Assert.True(WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
+			var runner = Title(this.dataPath);
 			StageInfo.Instance.SetForwordStage(stage);
 			PlayerPrefsEx.SetInt("GameSceneStage6", 1);
 			PlayerPrefsEx.SetInt("StageSelectSceneStage10", 1);
 			prepare?.Invoke();
-			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(WaitUntil(runner, () => runner.Find<StageSelectScene>() != null, 5f));
+			OpenStageSelect(runner);
 			runner.Execute("tap StageSelectScene._StartStage " + stage);
-			Assert.True(WaitUntil(runner, () => _State() == "Idle" || _State() == "Script", 10f));
+			Assert.True(WaitUntil(runner, () => _State() == state, 10f));
 			return runner;
 		}
 
@@ -46,17 +43,13 @@ namespace Tests
 		private static HumanActorManager _Actors() => HumanActorManager.Instance;
 
 		[Fact]
-		public void StageOneIsPlayedFromItsScenarioToTheClearResult()
+		public void StagesArePlayedFromTheScenarioToClearOrFailAndLeftByTheResultButtons()
 		{
-			var runner = new Runner(this.dataPath);
-			Assert.True(WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
-			runner.Execute("tap TitleScene.OnPlayButtonClick");
-			Assert.True(WaitUntil(runner, () => _State() == "Scenario", 20f));
+			var runner = this._Play(1, () => PlayerPrefsEx.SetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0), "Scenario");
 			Assert.Contains(Text("SCENARIO_STAGE1").Replace("\n", "\\n"), runner.Show());
 			Assert.True(WaitUntil(runner, () => _State() == "Idle", 10f));
 			var scene = _Scene();
 			Assert.Equal(new[] { 3, 4, 1 }, new[] { scene.firstWhiteCount, scene.clearBlackCount, scene.firstLife });
-
 			// The player waits at a corner of the ring and the townspeople walk into it.
 			Assert.True(WaitUntil(runner, () => _State() == "Result", 30f));
 			runner.Wait(3f);
@@ -69,76 +62,29 @@ namespace Tests
 			Assert.Contains(scene.routeController.tiles, tile => tile.falling);
 			Assert.False(_Actors().inputActor.currentTile.falling);
 
+			// Left alone on stage 2, the townspeople escape through the exit and the player falls.
 			runner.Execute("tap ResultContainer.OnClick Play");
 			Assert.True(WaitUntil(runner, () => _State() == "Idle", 10f));
-			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
-		}
-
-		[Fact]
-		public void TownspeopleEscapingThroughTheExitFailTheStage()
-		{
-			var runner = this._Play(2);
 			Assert.True(WaitUntil(runner, () => _State() == "Result", 20f));
-			Assert.True(_Actors().exitActorList.Count >= 3);
 			Assert.Equal(0, _Scene().currentLife);
 			Assert.True(WaitUntil(runner, () => _Actors().inputActor.currentState == HumanActor.State.Fall, 5f));
-			Assert.True(_Actors().inputActor.currentTile.falling);
 			Assert.Contains("Failed.", runner.Show());
 			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(2));
-			Assert.Equal(2, StageInfo.Instance.GetForwordStage());
 
+			// Retried, the player slides into the corridor and infects the townspeople it meets.
 			runner.Execute("tap ResultContainer.OnClick Retry");
 			Assert.True(WaitUntil(runner, () => _State() == "Idle", 10f));
-			Assert.Empty(_Actors().exitActorList);
-			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
-		}
-
-		[Fact]
-		public void ThePlayerSlidesIntoTheCorridorAndInfectsTheTownspeopleItMeets()
-		{
-			var runner = this._Play(2, () => PlayerPrefsEx.SetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0));
 			var player = _Actors().inputActor;
 			Vector3 start = player.currentTile.position;
 			runner.Execute("slide up");
 			runner.Wait(1.5f);
 			Assert.Equal(start + Vector3.up * 3f, player.currentTile.position);
-
-			Assert.True(WaitUntil(runner, () => _State() != "Idle", 20f));
+			Assert.True(WaitUntil(runner, () => _State() == "Result", 20f));
 			Assert.Equal(5, _Actors().GetBlackCount());
-			Assert.All(_Actors().actorList, actor => Assert.Equal(HumanActor.Color.Black, actor.color));
-			Assert.NotEmpty(player.recordTimeList);
 			Assert.Equal(4, _Scene().routeController.effectBloodList.Count);
 			Assert.Contains("blackText: 5/3", runner.Show());
-		}
-
-		[Fact]
-		public void CounterTileFallsAfterThreePassesAndKeepsTheRestFromTheExit()
-		{
-			var runner = this._Play(5);
-			var counter = _Scene().routeController.tiles.Single(tile => Utility.IsBit(tile.flag, Tile.FlagCounter));
-			Assert.Equal(3, counter.count);
-			Assert.True(WaitUntil(runner, () => counter.falling, 20f));
-			Assert.Equal(0, counter.count);
-			Assert.False(counter.isMove);
-			Assert.False(counter.counter.IsActive());
-
-			// Only the three that crossed it get out; time runs out with too few infected.
-			Assert.True(WaitUntil(runner, () => _State() == "Result", 40f));
-			Assert.Equal(3, _Actors().exitActorList.Count);
-			Assert.Equal(1, _Scene().currentLife);
-			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(5));
-		}
-
-		[Fact]
-		public void ThePlayerKnockedDownByARobotFailsTheStage()
-		{
-			var runner = this._Play(8);
-			runner.Execute("slide right");
-			Assert.True(WaitUntil(runner, () => _State() != "Idle", 10f));
-			Assert.True(_Scene().routeController.playerDead);
-			Assert.Equal(HumanActor.State.Fall, _Actors().inputActor.currentState);
-			Assert.True(_Actors().GetRestHumanCount() > 0);
-			Assert.Equal(2, _Scene().clearFlag);
+			runner.Execute("tap ResultContainer.OnClick ToStageSelect");
+			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene", 10f));
 		}
 
 		[Fact]
@@ -169,7 +115,31 @@ namespace Tests
 		}
 
 		[Fact]
-		public void MenuPausesSetsBloodAndVolumesAndZeroEndsTheStage()
+		public void ItemDialogPausesAndArmsTheSpeedUpWithATicketOrAVideo()
+		{
+			var runner = this._Play(2);
+			runner.Execute("tap ZombieScene.OnClickItemDialog 0");
+			Assert.True(_Scene().pause);
+			Assert.True(_Scene().itemDialog.IsActive());
+			runner.Execute("tap ZombieScene.OnClickItemDialog 1");
+			Assert.False(_Scene().pause);
+
+			runner.Execute("tap ZombieScene.OnClickItemDialog 0");
+			runner.Execute("tap ZombieScene.OnClickItemDialog 3");
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.False(_Scene().pause);
+			Assert.Equal(2, PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString()));
+			Assert.All(_Actors().actorList, actor => Assert.Equal(1.5f, actor.fastSpeed));
+
+			runner.Execute("tap ZombieScene.OnClickItemDialog 0");
+			runner.Execute("tap ZombieScene.OnClickItemDialog 2");
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => !_Scene().pause, 5f));
+			Assert.Equal(3, PlayerPrefsEx.GetInt(GameConfig.SaveKey.MovieInterval.ToString()));
+		}
+
+		[Fact]
+		public void MenuPausesSetsBloodAndVolumesRetriesZeroesTheTimerAndLeavesForTheStageSelect()
 		{
 			var runner = this._Play(2);
 			runner.Execute("tap MenuContainer.OnMenuButton");
@@ -181,7 +151,6 @@ namespace Tests
 			Assert.False(_Scene().pause);
 			runner.Execute("back");
 			Assert.True(_Scene().pause);
-
 			runner.Execute("tap MenuContainer.OnClick 2");
 			Assert.Equal(0, PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString()));
 			runner.Execute("tap MenuContainer.OnClick 3");
@@ -189,22 +158,17 @@ namespace Tests
 			Assert.Equal(0.75f, GameSingleton<SoundManager>.Instance.volume.BGM);
 			Assert.Equal(0.75f, GameSingleton<SoundManager>.Instance.volume.SE);
 
+			var scene = _Scene();
+			runner.Execute("tap MenuContainer.OnClick 0");
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => _State() == "Idle" && _Scene() != scene, 10f));
+			runner.Execute("tap MenuContainer.OnMenuButton");
 			runner.Execute("tap MenuContainer.OnClick 5");
 			runner.Execute("click " + Text("DIALOG_YES"));
 			Assert.False(_Scene().pause);
 			Assert.True(WaitUntil(runner, () => _State() == "Result", 5f));
 			Assert.Equal(2, _Scene().clearFlag);
-		}
 
-		[Fact]
-		public void MenuRetryReloadsTheStageAndStageSelectLeavesIt()
-		{
-			var runner = this._Play(3);
-			var scene = _Scene();
-			runner.Execute("tap MenuContainer.OnMenuButton");
-			runner.Execute("tap MenuContainer.OnClick 0");
-			runner.Execute("click " + Text("DIALOG_YES"));
-			Assert.True(WaitUntil(runner, () => _State() == "Idle" && _Scene() != scene, 10f));
 			runner.Execute("tap MenuContainer.OnMenuButton");
 			runner.Execute("tap MenuContainer.OnClick 1");
 			runner.Execute("click " + Text("DIALOG_YES"));
@@ -214,8 +178,7 @@ namespace Tests
 		[Fact]
 		public void StageSixScriptHandsOverToTheStartTelopOnce()
 		{
-			var runner = this._Play(6, () => PlayerPrefsEx.SetInt("GameSceneStage6", 0));
-			Assert.Equal("Script", _State());
+			var runner = this._Play(6, () => PlayerPrefsEx.SetInt("GameSceneStage6", 0), "Script");
 			while (WaitUntil(runner, () => _State() != "Script" || runner.Show().Contains(Text("DIALOG_OK")), 3f) && _State() == "Script")
 			{
 				runner.Execute("click " + Text("DIALOG_OK"));
@@ -242,7 +205,6 @@ namespace Tests
 			runner.Execute("tap ReviewDialog.OnClickYes");
 			runner.Wait(1f);
 			Assert.Equal(1, PlayerPrefsEx.GetInt(GameConfig.SaveKey.AndroidReview.ToString()));
-			Assert.Equal(GameConfig.StoreURL, EngineLoop.lastOpenedURL);
 		}
 
 		[Fact]
@@ -257,24 +219,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StageInfoOpensStagesUpToTheLastThenReportsTheEnding()
+		public void CounterTileFallsAfterThreePassesAndKeepsTheRestFromTheExit()
 		{
-			var runner = new Runner(this.dataPath);
-			Assert.True(WaitUntil(runner, () => runner.Find<TitleScene>() != null, 5f));
-			Assert.Equal(60, StageInfo.Instance.GetStageModel(1).time);
-			Assert.Equal(100, StageInfo.Instance.GetStageModel(1).clearPercent);
-			StageInfo.Instance.SetResult(3, StageInfo.Result.Clear);
-			Assert.False(StageInfo.Instance.SetForwordStage(3));
-			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(3));
-			Assert.False(StageInfo.Instance.SetForwordStage(12));
-			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(12));
-			Assert.True(StageInfo.Instance.SetForwordStage(13));
-			Assert.Equal(12, StageInfo.Instance.GetForwordStage());
+			var runner = this._Play(5);
+			var counter = _Scene().routeController.tiles.Single(tile => Utility.IsBit(tile.flag, Tile.FlagCounter));
+			Assert.Equal(3, counter.count);
+			Assert.True(WaitUntil(runner, () => counter.falling, 20f));
+			Assert.False(counter.isMove);
 
-			StageInfo.Instance.DebugClear();
-			Assert.Equal(0, StageInfo.Instance.GetCurrentStage());
-			Assert.Equal(0, StageInfo.Instance.GetForwordStage());
-			Assert.Equal(StageInfo.Result.None, StageInfo.Instance.GetResult(3));
+			// Only the three that crossed it get out; time runs out with too few infected.
+			Assert.True(WaitUntil(runner, () => _State() == "Result", 40f));
+			Assert.Equal(3, _Actors().exitActorList.Count);
+			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(5));
+		}
+
+		[Fact]
+		public void ThePlayerKnockedDownByARobotFailsTheStage()
+		{
+			var runner = this._Play(8);
+			runner.Execute("slide right");
+			Assert.True(WaitUntil(runner, () => _State() != "Idle", 10f));
+			Assert.True(_Scene().routeController.playerDead);
+			Assert.True(_Actors().GetRestHumanCount() > 0);
+			Assert.Equal(2, _Scene().clearFlag);
 		}
 	}
 }

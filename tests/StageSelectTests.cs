@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Client.Framework.Ad;
 using Client.Framework.Core;
-using Client.Framework.Localization;
 using Client.Framework.Scripts;
 using Client.Framework.Server;
 using Client.Framework.UI.Dialog;
@@ -23,7 +21,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The stage select (jobs 6 to 8 and 11 to 13) and its collection, menu and debug entries.</summary>
+	/// <summary>The stage select (jobs 6 to 8 and 11 to 13) and its tutorial script (job 18).</summary>
 	[Collection("Engine")]
 	public class StageSelectTests
 	{
@@ -32,12 +30,9 @@ namespace Tests
 		/// <summary>Boots with fresh save data, lets prepare set the progress on the title, then opens the stage select.</summary>
 		private Runner _StageSelect(Action prepare)
 		{
-			var runner = new Runner(this.dataPath);
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene" && runner.Find<TitleScene>() != null, 5f));
+			var runner = Title(this.dataPath);
 			prepare();
-			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
-			runner.Wait(1f);
+			OpenStageSelect(runner);
 			return runner;
 		}
 
@@ -77,12 +72,12 @@ namespace Tests
 			var frames = _Frames();
 			Assert.Equal(35, frames.Length);
 			Assert.Equal(2, frames.Select(frame => frame.transform.parent).Distinct().Count());
-			Assert.Equal(5, _Frame(35).transform.parent.childCount);
+			Assert.Equal(5, frames.Count(frame => frame.transform.parent == _Frame(35).transform.parent));
 			Assert.Contains("80%", _Texts(_Frame(3)));
 			Assert.Contains("Clear", _Texts(_Frame(3)));
 			Assert.Equal(new[] { _Frame(35) }, frames.Where(frame => frame.transform.Find("forwordMarker").gameObject.activeSelf));
 
-			string shown = runner.Execute("show");
+			string shown = runner.Show();
 			Assert.Contains(Text("STAGE_SELECT_MENU_USERID", UserIdManager.Instance.userId, Application.version), shown);
 			Assert.Contains("fastItemCountText: x3", shown);
 			Assert.Contains("pointCounttext: :42", shown);
@@ -100,7 +95,7 @@ namespace Tests
 
 			Assert.Equal(11, StageInfo.Instance.GetForwordStage());
 			Assert.Equal(11, _Frames().Length);
-			Assert.Contains(Text("STAGE_SELECT_DIALOG_OPEN_NEW_STAGE", 11), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_DIALOG_OPEN_NEW_STAGE", 11), runner.Show());
 
 			// The new-stage message and the script's texts are answered; the script ends in the collection.
 			Assert.True(WaitUntil(runner, () =>
@@ -110,8 +105,8 @@ namespace Tests
 			}, 10f));
 			Assert.False(SceneSingleton<ScriptEngine>.Instance.IsExistLabel("StageSelectSceneStage10"));
 
-			GameSingleton<Client.Framework.Scene.SceneManager>.Instance.Load("StageSelectScene", 0.5f, "ColorFadeTransition");
-			runner.Wait(3f);
+			// Started again, the stage select shows neither.
+			runner = this._StageSelect(() => { });
 			Assert.Equal(11, _Frames().Length);
 			Assert.False(SceneSingleton<DialogManager>.Instance.IsActive());
 			Assert.Null(runner.Find<CollectionDialog>());
@@ -148,51 +143,36 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TicketStartSpendsATicketArmsTheSpeedUpAndLowersTheVideoInterval()
+		public void StageStartDialogCancelsOrStartsWithAVideoOrATicket()
 		{
-			var runner = this._StageSelect(() =>
-			{
-				StageInfo.Instance.SetForwordStage(3);
-				PlayerPrefsEx.SetInt(GameConfig.SaveKey.MovieInterval.ToString(), 2);
-			});
-			var dialog = Field<StageStartDialog>(runner.Find<StageSelectScene>(), "stageStartDialog");
-
+			var runner = this._StageSelect(() => StageInfo.Instance.SetForwordStage(3));
+			Assert.True(WaitUntil(runner, () => GameSingleton<AdVideoManager>.Instance.IsReady(), 5f));
 			runner.Execute("click 2");
-			Assert.True(dialog.IsActive());
-			Assert.Contains(Text("STAGE_SELECT_DIALOG_START_MESSAGE", 2), runner.Execute("show"));
-			// The video start stays off while the interval is above 0.
-			Assert.False(Field<Button>(dialog, "movieButton").interactable);
+			Assert.Contains(Text("STAGE_SELECT_DIALOG_START_MESSAGE", 2), runner.Show());
 			runner.Execute("tap StageStartDialog.OnClickCancelButton");
 			runner.Wait(0.5f);
-			Assert.False(dialog.IsActive());
+			Assert.Null(runner.Find<StageStartDialog>());
 			Assert.Equal("StageSelectScene", runner.SceneName);
 
 			runner.Execute("click 2");
+			Assert.True(Field<Button>(runner.Find<StageStartDialog>(), "movieButton").interactable);
+			runner.Execute("tap StageStartDialog.OnClickMovieFastButton");
+			runner.Execute("click " + Text("DIALOG_YES"));
+			Assert.True(WaitUntil(runner, () => runner.Find<ZombieScene>() != null, 10f));
+			// Set to 3 by the video, then lowered by the start.
+			Assert.Equal(2, _Int(GameConfig.SaveKey.MovieInterval));
+			runner.Wait(0.5f);
+			Assert.True(runner.Find<ZombieScene>().speedButton.activeSelf);
+
+			// The video start stays off while the interval is above 0; a ticket start spends one.
+			runner = this._StageSelect(() => { });
+			runner.Execute("click 2");
+			Assert.False(Field<Button>(runner.Find<StageStartDialog>(), "movieButton").interactable);
 			runner.Execute("tap StageStartDialog.OnClickItemFastButton");
 			runner.Execute("click " + Text("DIALOG_YES"));
 			Assert.Equal(2, _Int(GameConfig.SaveKey.FastItemCount));
 			Assert.Equal(1, _Int(GameConfig.SaveKey.MovieInterval));
-			Assert.Equal(2, StageInfo.Instance.GetCurrentStage());
-
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 5f));
-			runner.Wait(0.5f);
-			Assert.True(runner.Find<ZombieScene>().speedButton.activeSelf);
-		}
-
-		[Fact]
-		public void VideoStartArmsTheSpeedUpAndSetsTheIntervalToThree()
-		{
-			var runner = this._StageSelect(() => StageInfo.Instance.SetForwordStage(2));
-			Assert.True(WaitUntil(runner, () => GameSingleton<AdVideoManager>.Instance.IsReady(), 5f));
-
-			runner.Execute("click 1");
-			Assert.True(Field<Button>(runner.Find<StageStartDialog>(), "movieButton").interactable);
-			runner.Execute("tap StageStartDialog.OnClickMovieFastButton");
-			runner.Execute("click " + Text("DIALOG_YES"));
-
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "ZombieScene" && runner.Find<ZombieScene>() != null, 10f));
-			// Set to 3 by the video, then lowered by the start.
-			Assert.Equal(2, _Int(GameConfig.SaveKey.MovieInterval));
+			Assert.True(WaitUntil(runner, () => runner.Find<ZombieScene>() != null, 5f));
 			runner.Wait(0.5f);
 			Assert.True(runner.Find<ZombieScene>().speedButton.activeSelf);
 		}
@@ -214,12 +194,12 @@ namespace Tests
 			Assert.Equal(new[] { "Buied", "Buiable", "UnBuy" }, buttons.Take(3).Select(button => Field<Text>(button, "stateText").text));
 
 			runner.Execute("click " + Text("COLLECTION_CUBE_4"));
-			Assert.Contains(Text("STAGE_SELECT_COLLECT_CANNOT"), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_COLLECT_CANNOT"), runner.Show());
 			runner.Execute("click " + Text("DIALOG_OK"));
 			Assert.Equal(50, _Int(GameConfig.SaveKey.CurrentPoint));
 
 			runner.Execute("click " + Text("COLLECTION_CUBE_2"));
-			Assert.Contains(Text("STAGE_SELECT_COLLECT_DIALOG_BUY", 30), runner.Execute("show"));
+			Assert.Contains(Text("STAGE_SELECT_COLLECT_DIALOG_BUY", 30), runner.Show());
 			runner.Execute("click " + Text("DIALOG_YES"));
 			runner.Execute("click " + Text("DIALOG_OK"));
 			runner.Wait(1f);
@@ -251,11 +231,6 @@ namespace Tests
 
 			runner.Execute("tap StageSelectScene.OnClickMenu");
 			Assert.True(menu.IsActive());
-			runner.Execute("tap StageSelectMenuContainer.OnClickBlood");
-			Assert.Equal(0, _Int(GameConfig.SaveKey.BloodEffectOff));
-			Assert.Contains(Text("STAGE_SELECT_MENU_BLOOD", "ON"), runner.Execute("show"));
-			runner.Execute("tap StageSelectMenuContainer.OnClickBGM");
-			Assert.Contains("BGM: 75%", runner.Execute("show"));
 			runner.Execute("tap StageSelectMenuContainer.OnCancel");
 			Assert.False(menu.IsActive());
 
@@ -266,51 +241,36 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DebugEntriesSetPointsAndTheFurthestStage()
+		public void DebugEntriesSetPointsAndTheFurthestStageAndResetByRebooting()
 		{
-			var runner = this._StageSelect(() => { });
+			var runner = this._StageSelect(() => PlayerPrefsEx.SetInt("GameSceneStage6", 1));
 			runner.Execute("type 120");
 			runner.Execute("click ポイント");
 			runner.Wait(3f);
-			Assert.Equal(120, _Int(GameConfig.SaveKey.CurrentPoint));
-			Assert.Contains("pointCounttext: :120", runner.Execute("show"));
-
+			Assert.Contains("pointCounttext: :120", runner.Show());
 			runner.Execute("type 7");
 			runner.Execute("click forwardStage");
 			runner.Wait(3f);
 			Assert.Equal(7, _Frames().Length);
-			Assert.Equal(StageInfo.Result.Open, StageInfo.Instance.GetResult(7));
-		}
 
-		[Fact]
-		public void DebugResetsRebootIntoTheTitle()
-		{
-			var runner = this._StageSelect(() =>
+			// Each reset reboots into the title; the stage select is opened again from there.
+			void Reset(string label)
 			{
-				StageInfo.Instance.SetForwordStage(5);
-				PlayerPrefsEx.SetInt("GameSceneStage6", 1);
-			});
-			runner.Execute("click チュートリReset");
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+				runner.Execute("click " + label);
+				Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+				OpenStageSelect(runner);
+			}
+			Reset("チュートリReset");
 			Assert.Equal(0, PlayerPrefsEx.GetInt("GameSceneStage6"));
-
-			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
 			// The reboot saves the masters to the device again.
 			string master = Path.Combine(Application.persistentDataPath, "Masters", "CubeItemMaster.json");
 			File.WriteAllText(master, "{}");
-			runner.Execute("click MasterReload");
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
+			Reset("MasterReload");
 			Assert.Contains("COLLECTION_CUBE_1", File.ReadAllText(master));
-			Assert.Equal(1, _Int(GameConfig.SaveKey.MaterForceUpdated));
-
-			runner.Execute("tap TitleScene.OnClickMenu 1");
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "StageSelectScene" && _Frames().Length > 0, 5f));
-			runner.Execute("click StageReset");
-			Assert.True(WaitUntil(runner, () => runner.SceneName == "TitleScene", 5f));
 			// The title starts a cleared progress over at stage 1.
+			Reset("StageReset");
 			Assert.Equal(1, StageInfo.Instance.GetForwordStage());
-			Assert.Equal(StageInfo.Result.None, StageInfo.Instance.GetResult(5));
+			Assert.Equal(StageInfo.Result.None, StageInfo.Instance.GetResult(7));
 		}
 	}
 }

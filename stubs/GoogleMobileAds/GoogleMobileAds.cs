@@ -12,7 +12,7 @@ namespace GoogleMobileAds.Api
     internal sealed class AdNetwork : MonoBehaviour
     {
         public const float LoadSeconds = 0.1f;
-        public const float ShowSeconds = 1f;
+        const float ShowSeconds = 1f;
 
         class Pending
         {
@@ -50,6 +50,18 @@ namespace GoogleMobileAds.Api
             return view;
         }
 
+        /// <summary>Shows a full-screen ad that closes itself ShowSeconds later.</summary>
+        public static void ShowFullScreen(string adUnitId, Action onClosed)
+        {
+            var view = CreateView(adUnitId);
+            view.SetActive(true);
+            Answer(ShowSeconds, () =>
+            {
+                Destroy(view);
+                onClosed();
+            });
+        }
+
         void Update()
         {
             foreach (var answer in this.answers.ToArray())
@@ -79,21 +91,11 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
-        public AdSize(int width, int height)
-        {
-            this.Width = width;
-            this.Height = height;
-        }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public enum AdPosition
     {
-        Top,
         Bottom,
     }
 
@@ -104,8 +106,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     /// <summary>A banner is on screen once loaded, until hidden.</summary>
@@ -182,11 +182,8 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             this.loaded = false;
-            var view = AdNetwork.CreateView(this.adUnitId);
-            view.SetActive(true);
-            AdNetwork.Answer(AdNetwork.ShowSeconds, () =>
+            AdNetwork.ShowFullScreen(this.adUnitId, () =>
             {
-                UnityEngine.Object.Destroy(view);
                 if (this.destroyed) return;
                 this.OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
@@ -231,14 +228,11 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             this.loaded = false;
-            var view = AdNetwork.CreateView(this.adUnitId);
-            view.SetActive(true);
             this.OnAdOpening?.Invoke(this, EventArgs.Empty);
             this.OnAdStarted?.Invoke(this, EventArgs.Empty);
-            AdNetwork.Answer(AdNetwork.ShowSeconds, () =>
+            AdNetwork.ShowFullScreen(this.adUnitId, () =>
             {
-                UnityEngine.Object.Destroy(view);
-                this.OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+                this.OnAdRewarded?.Invoke(this, new Reward());
                 this.OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }

@@ -78,45 +78,23 @@ namespace GoogleMobileAds.Api
     public abstract class NativeAd
     {
         protected readonly string adUnitId;
-        readonly List<GameObject> registeredGameObjects = new List<GameObject>();
 
         protected NativeAd(string adUnitId) => this.adUnitId = adUnitId;
 
-        /// <summary>Every view registered so far, in order.</summary>
-        public List<GameObject> RegisteredGameObjects
-        {
-            get { return this.registeredGameObjects; }
-        }
-
-        public List<Texture2D> GetImageTextures() => new List<Texture2D> { new Texture2D(2, 2) };
+        public List<Texture2D> GetImageTextures() => new List<Texture2D> { new Texture2D() };
 
         public string GetHeadlineText() => "Sample ad " + this.adUnitId;
 
         public string GetBodyText() => "A test ad from the stand-in network.";
 
-        public bool RegisterImageGameObjects(List<GameObject> gameObjects)
-        {
-            bool registered = true;
-            foreach (var gameObject in gameObjects)
-            {
-                registered &= this.Register(gameObject);
-            }
-            return registered;
-        }
+        public bool RegisterImageGameObjects(List<GameObject> gameObjects) => gameObjects.TrueForAll(this.Register);
 
         public bool RegisterHeadlineTextGameObject(GameObject gameObject) => this.Register(gameObject);
 
         public bool RegisterBodyTextGameObject(GameObject gameObject) => this.Register(gameObject);
 
-        protected bool Register(GameObject gameObject)
-        {
-            if (gameObject == null)
-            {
-                return false;
-            }
-            this.registeredGameObjects.Add(gameObject);
-            return true;
-        }
+        /// <summary>No clicks reach the stand-in: a view registers when there is one.</summary>
+        protected bool Register(GameObject gameObject) => gameObject != null;
     }
 
     public class NativeAppInstallAd : NativeAd
@@ -125,7 +103,7 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        public Texture2D GetIconTexture() => new Texture2D(2, 2);
+        public Texture2D GetIconTexture() => new Texture2D();
 
         public string GetPrice() => "Free";
 
@@ -148,9 +126,9 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        public Texture2D GetLogoTexture() => new Texture2D(2, 2);
+        public Texture2D GetLogoTexture() => new Texture2D();
 
-        public Texture2D GetAdChoicesLogoTexture() => new Texture2D(2, 2);
+        public Texture2D GetAdChoicesLogoTexture() => new Texture2D();
 
         public string GetAdvertiserText() => "Sample advertiser";
 

@@ -2,10 +2,10 @@
 // animates the letters of a Text, and TextBlur): the animation's progress runs over frames, no letters are drawn.
 using UnityEngine;
 
-/// <summary>Animates a Text's letters; progress goes from 0 to 1 over duration seconds once Play is called.</summary>
+/// <summary>Animates a Text's letters; progress goes from 0 to 1 over Duration seconds once Play is called.</summary>
 public class TypefaceAnimator : MonoBehaviour
 {
-    public float duration = 1f;
+    const float Duration = 1f;
 
     public float progress = 1f;
 
@@ -23,7 +23,7 @@ public class TypefaceAnimator : MonoBehaviour
         {
             return;
         }
-        this.progress = Mathf.Min(1f, this.progress + Time.deltaTime / this.duration);
+        this.progress = Mathf.Min(1f, this.progress + Time.deltaTime / Duration);
         this.isPlaying = this.progress < 1f;
     }
 }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,7 +20,8 @@ namespace UnityEngine
 		static readonly HashSet<string> reported = new HashSet<string>();
 		/// <summary>Builds the named scene's objects (set by the host).</summary>
 		public static Action<string> sceneBuilder;
-		public static string pendingScene, activeScene, lastOpenedURL, dataPathOverride;
+		public static string pendingScene, activeScene, lastOpenedURL;
+		internal static string dataPathOverride;
 		public static bool quitRequested;
 		/// <summary>Exceptions thrown by the game's callbacks (Unity logs them and goes on).</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
@@ -43,7 +43,7 @@ namespace UnityEngine
 			pendingScene = activeScene = lastOpenedURL = null;
 			quitRequested = false;
 			dataPathOverride = dataPath;
-			Time.timeValue = Time.frameCount = 0;
+			Time.timeValue = 0;
 			Time.timeScale = 1f;
 			PlayerPrefs.store = null;
 		}
@@ -51,7 +51,6 @@ namespace UnityEngine
 		/// <summary>One frame of 1/60 s: Start, Update, coroutines, LateUpdate, destruction, then a pending scene load.</summary>
 		public static void Step()
 		{
-			Time.frameCount++;
 			Time.timeValue += Time.deltaTime;
 			List<MonoBehaviour> behaviours = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.running).ToList();
 			foreach (MonoBehaviour behaviour in behaviours)
@@ -135,7 +134,7 @@ namespace UnityEngine
 			{
 				if (method != null && !target.destroyed && method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { value }) is IEnumerator routine)
 				{
-					StartCoroutine(target, routine, methodName);
+					StartCoroutine(target, routine);
 				}
 			}
 			catch (TargetInvocationException e)
@@ -164,7 +163,7 @@ namespace UnityEngine
 					behaviour.awoken = true;
 					Call(behaviour, "Awake", null);
 				}
-				bool on = go.activeInHierarchy && behaviour.enabledValue && !behaviour.destroyed;
+				bool on = go.activeInHierarchy && !behaviour.destroyed;
 				if (on != behaviour.running)
 				{
 					behaviour.running = on;
@@ -232,9 +231,9 @@ namespace UnityEngine
 			component.destroyed = true;
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var coroutine = new Coroutine { owner = owner, methodName = methodName };
+			var coroutine = new Coroutine { owner = owner };
 			coroutine.stack.Push(routine);
 			coroutines.Add(coroutine);
 			Advance(coroutine);
@@ -292,7 +291,6 @@ namespace UnityEngine
 		public static float deltaTime => unscaledDeltaTime * timeScale;
 		public static float unscaledDeltaTime => 1f / 60f;
 		public static float time => (float)timeValue;
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Debug
@@ -307,17 +305,12 @@ namespace UnityEngine
 				Console.Error.WriteLine(message);
 			}
 		}
-
-		public static void LogWarning(object message) => Log("Warning: " + message);
-		public static void LogError(object message) => Log("Error: " + message);
 	}
 
 	public static class Application
 	{
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version => "1.0.0";
-		public static string identifier => "com.example.zombiegame";
-		public static bool isPlaying => true;
 
 		/// <summary>EngineLoop's override, else the environment variable GAME_DATA_PATH, else ~/.zombiegame.</summary>
 		public static string persistentDataPath
@@ -364,13 +357,9 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, "i:") is string v ? int.Parse(v) : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Get(key, "f:") is string v ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key, "s:") ?? defaultValue;
 		public static void SetInt(string key, int value) => Set(key, "i:" + value);
-		public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "s:" + value);
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) => dirty |= Data.Remove(key);
 
 		public static void DeleteAll()
 		{
@@ -395,16 +384,16 @@ namespace UnityEngine
 		internal static readonly Dictionary<(string, Type), Object> placeholders = new Dictionary<(string, Type), Object>();
 
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
-		static TextAsset Read(string file) => new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+		static TextAsset Read(string file) => new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
 
 		/// <summary>A file under the output's Resources/ folder (any extension) is a TextAsset; a missing TextAsset is
 		/// null; other assets and prefabs without a file come back as blank placeholders named as the file would be.</summary>
 		public static T Load<T>(string path) where T : Object
 		{
-			string folder = Path.GetDirectoryName(Path.Combine(Root, path));
-			string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
-			if (typeof(T) == typeof(TextAsset) || typeof(T) == typeof(Object))
+			if (typeof(T) == typeof(TextAsset))
 			{
+				string folder = Path.GetDirectoryName(Path.Combine(Root, path));
+				string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
 				return file == null ? null : (T)(Object)Read(file);
 			}
 			if (!placeholders.TryGetValue((path, typeof(T)), out Object asset) || asset == null)
@@ -431,14 +420,11 @@ namespace UnityEngine
 		Moved,
 		Stationary,
 		Ended,
-		Canceled,
 	}
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -450,7 +436,6 @@ namespace UnityEngine
 
 		public static int touchCount => touchList.Count;
 		public static Touch GetTouch(int index) => touchList[index];
-		public static Touch[] touches => touchList.ToArray();
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 
 		/// <summary>Stand-in hook: the touches of the next frame (an ended touch is gone after it).</summary>
@@ -464,28 +449,22 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) => down.Add(key);
 	}
 
-	/// <summary>No network in the stand-in: done at once, empty, with an error.</summary>
+	/// <summary>No network in the stand-in: the download is a blank texture.</summary>
 	public sealed class WWW
 	{
 		public WWW(string url) { this.url = url; }
 		public string url { get; }
-		public bool isDone => true;
-		public string error => "network unavailable";
-		public string text => string.Empty;
 		public Texture2D textureNonReadable => new Texture2D();
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
 	}
 
 	public enum SystemLanguage
 	{
-		Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42,
+		English = 10,
+		Japanese = 22,
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's object model: Object, GameObject, Component, Behaviour, MonoBehaviour, coroutines, attributes.
+// Stand-in for UnityEngine's object model: Object, GameObject, Component, MonoBehaviour, coroutines, attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int lastId;
-		int id = ++lastId;
+		readonly int id = ++lastId;
 		internal bool destroyed;
 
 		public virtual string name { get; set; }
@@ -24,26 +24,14 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => o != null;
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 		public override int GetHashCode() => id;
 
-		public static Object Instantiate(Object original) => Instantiate(original, null);
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
 		/// <summary>Copies a GameObject's whole hierarchy with its components (serialized fields copied, references
-		/// into the copied hierarchy remapped to the copies), then wakes the copy. Other assets are copied plainly.</summary>
-		public static Object Instantiate(Object original, Transform parent)
+		/// into the copied hierarchy remapped to the copies), then wakes the copy.</summary>
+		public static Object Instantiate(Object original)
 		{
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object asset = (Object)original.MemberwiseClone();
-				asset.id = ++lastId;
-				asset.name += "(Clone)";
-				return asset;
-			}
+			var source = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(source, map);
 			foreach (KeyValuePair<Object, Object> pair in map)
@@ -58,9 +46,8 @@ namespace UnityEngine
 				}
 			}
 			copy.name = source.name + "(Clone)";
-			copy.transform.SetParent(parent, false);
 			EngineLoop.Refresh(copy);
-			return map[original];
+			return copy;
 		}
 
 		/// <summary>Destroyed at the end of the frame, as in Unity.</summary>
@@ -72,13 +59,13 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).transform.root.gameObject.keepOnLoad = true;
+		public static void DontDestroyOnLoad(Object target) => ((GameObject)target).transform.root.gameObject.keepOnLoad = true;
 
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			return EngineLoop.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.Cast<Object>().Prepend(go)).OfType<T>().ToArray();
+			return EngineLoop.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().ToArray();
 		}
 
 		static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
@@ -104,11 +91,7 @@ namespace UnityEngine
 
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
-			if (from is Behaviour behaviour)
-			{
-				((Behaviour)to).enabledValue = behaviour.enabledValue;
-			}
-			for (Type type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component); type = type.BaseType)
+			for (Type type = from.GetType(); type != typeof(MonoBehaviour) && type != typeof(Component); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(EngineLoop.IsSerialized))
 				{
@@ -142,7 +125,7 @@ namespace UnityEngine
 				}
 				return copyList;
 			}
-			return value is Events.UnityEventBase ? Activator.CreateInstance(value.GetType()) : value;
+			return value is Events.UnityEvent ? Activator.CreateInstance(value.GetType()) : value;
 		}
 	}
 
@@ -193,22 +176,12 @@ namespace UnityEngine
 		public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-		/// <summary>Depth first from this object; inactive children are skipped unless asked for.</summary>
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		/// <summary>Depth first from this object; inactive children are skipped.</summary>
+		public T[] GetComponentsInChildren<T>()
 		{
-			return GetComponents<T>().Concat(transform.children.Where(c => includeInactive || c.gameObject.activeSelf)
-				.SelectMany(c => c.gameObject.GetComponentsInChildren<T>(includeInactive))).ToArray();
-		}
-
-		/// <summary>Calls the method of that name (private too) on every MonoBehaviour of the object.</summary>
-		public void SendMessage(string methodName, object value = null)
-		{
-			foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
-			{
-				EngineLoop.Call(behaviour, methodName, value);
-			}
+			return GetComponents<T>().Concat(transform.children.Where(c => c.gameObject.activeSelf).SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
 		}
 	}
 
@@ -218,64 +191,36 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
+		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+
+		/// <summary>Calls the method of that name (private too) on every MonoBehaviour of the object.</summary>
+		public void SendMessage(string methodName) => gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(behaviour => EngineLoop.Call(behaviour, methodName, null));
 	}
 
-	public class Behaviour : Component
-	{
-		[SerializeField] internal bool enabledValue = true;
-
-		public bool enabled
-		{
-			get => enabledValue;
-			set
-			{
-				enabledValue = value;
-				EngineLoop.Refresh(gameObject, false);
-			}
-		}
-	}
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		internal bool awoken, running, started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => EngineLoop.StartCoroutine(this, (IEnumerator)EngineLoop.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
-		public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(c => c.owner == this && c.methodName == methodName);
-		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(c => c.owner == this && c.stack.Last() == routine);
-		public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(c => c == routine);
-		public void StopAllCoroutines() => EngineLoop.StopCoroutines(c => c.owner == this);
+		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
+		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)EngineLoop.FindMethod(GetType(), methodName).Invoke(this, null));
 		public static void print(object message) => Debug.Log(message);
 	}
 
 	/// <summary>A running coroutine: its stack of nested enumerators and what it waits for.</summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal double waitUntil;
 		internal Coroutine waitFor;
 		internal bool done;
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -7,175 +7,120 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType
-    {
-        Consumable,
-        NonConsumable,
-        Subscription,
-    }
+	public enum ProductType
+	{
+		Consumable,
+		NonConsumable,
+	}
 
-    public enum PurchaseProcessingResult
-    {
-        Complete,
-        Pending,
-    }
+	public enum PurchaseProcessingResult
+	{
+		Complete,
+	}
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
-    }
+	public enum PurchaseFailureReason
+	{
+		PurchasingUnavailable,
+	}
 
-    public enum InitializationFailureReason
-    {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown,
-    }
+	/// <summary>Never raised here: the store always opens.</summary>
+	public enum InitializationFailureReason
+	{
+	}
 
-    public class ProductDefinition
-    {
-        public string id { get; private set; }
-        public ProductType type { get; private set; }
+	public record ProductDefinition(string id);
 
-        public ProductDefinition(string id, ProductType type)
-        {
-            this.id = id;
-            this.type = type;
-        }
-    }
+	/// <summary>What the store tells of a product, in the user's language.</summary>
+	public record ProductMetadata(string localizedPriceString, string localizedTitle);
 
-    /// <summary>What the store tells of a product, in the user's language.</summary>
-    public class ProductMetadata
-    {
-        public string localizedTitle { get; private set; }
-        public string localizedPriceString { get; private set; }
+	public record Product(ProductDefinition definition, ProductMetadata metadata);
 
-        public ProductMetadata(string localizedPriceString, string localizedTitle)
-        {
-            this.localizedPriceString = localizedPriceString;
-            this.localizedTitle = localizedTitle;
-        }
-    }
+	public record ProductCollection(Product[] all)
+	{
+		public Product WithID(string id) => this.all.FirstOrDefault(product => product.definition.id == id);
+	}
 
-    public class Product
-    {
-        public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; private set; }
+	public record PurchaseEventArgs(Product purchasedProduct);
 
-        public Product(ProductDefinition definition, ProductMetadata metadata)
-        {
-            this.definition = definition;
-            this.metadata = metadata;
-        }
-    }
+	public interface IStoreController
+	{
+		ProductCollection products { get; }
+		void InitiatePurchase(string productId);
+	}
 
-    public class ProductCollection
-    {
-        public Product[] all { get; private set; }
+	public interface IStoreExtension
+	{
+	}
 
-        public ProductCollection(Product[] all) => this.all = all;
+	public interface IAppleExtensions : IStoreExtension
+	{
+		void RestoreTransactions(Action<bool> callback);
+	}
 
-        public Product WithID(string id) => this.all.FirstOrDefault(product => product.definition.id == id);
-    }
+	public interface IExtensionProvider
+	{
+		T GetExtension<T>() where T : IStoreExtension;
+	}
 
-    public class PurchaseEventArgs
-    {
-        public Product purchasedProduct { get; private set; }
+	public interface IStoreListener
+	{
+		void OnInitializeFailed(InitializationFailureReason error);
+		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+		void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
+		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+	}
 
-        public PurchaseEventArgs(Product purchasedProduct) => this.purchasedProduct = purchasedProduct;
-    }
+	public interface IPurchasingModule
+	{
+	}
 
-    public interface IStoreController
-    {
-        ProductCollection products { get; }
-        void InitiatePurchase(string productId);
-    }
+	public class StandardPurchasingModule : IPurchasingModule
+	{
+		static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
 
-    public interface IStoreExtension
-    {
-    }
+		public static StandardPurchasingModule Instance() => instance;
+	}
 
-    public interface IAppleExtensions : IStoreExtension
-    {
-        void RestoreTransactions(Action<bool> callback);
-    }
+	public class ConfigurationBuilder
+	{
+		public HashSet<ProductDefinition> products { get; } = new HashSet<ProductDefinition>();
 
-    public interface IExtensionProvider
-    {
-        T GetExtension<T>() where T : IStoreExtension;
-    }
+		public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
 
-    public interface IStoreListener
-    {
-        void OnInitializeFailed(InitializationFailureReason error);
-        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
-        void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
-        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-    }
+		public ConfigurationBuilder AddProduct(string id, ProductType type)
+		{
+			this.products.Add(new ProductDefinition(id));
+			return this;
+		}
+	}
 
-    public interface IPurchasingModule
-    {
-    }
+	public static class UnityPurchasing
+	{
+		/// <summary>Opens the store: the listener gets the unpaid store at once.</summary>
+		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+		{
+			var store = new UnpaidStore(listener, builder.products);
+			listener.OnInitialized(store, store);
+		}
 
-    public class StandardPurchasingModule : IPurchasingModule
-    {
-        static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
+		/// <summary>The store of this machine, where nothing can be paid. The store names each product by its id; prices are unknown.</summary>
+		sealed class UnpaidStore : IStoreController, IExtensionProvider, IAppleExtensions
+		{
+			readonly IStoreListener listener;
 
-        public static StandardPurchasingModule Instance() => instance;
-    }
+			public ProductCollection products { get; private set; }
 
-    public class ConfigurationBuilder
-    {
-        public HashSet<ProductDefinition> products { get; private set; }
+			public UnpaidStore(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
+			{
+				this.listener = listener;
+				this.products = new ProductCollection(definitions.Select(definition => new Product(definition, new ProductMetadata(string.Empty, definition.id))).ToArray());
+			}
 
-        ConfigurationBuilder()
-        {
-            this.products = new HashSet<ProductDefinition>();
-        }
+			public void InitiatePurchase(string productId) => this.listener.OnPurchaseFailed(this.products.WithID(productId), PurchaseFailureReason.PurchasingUnavailable);
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+			public void RestoreTransactions(Action<bool> callback) => callback(false);
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type)
-        {
-            this.products.Add(new ProductDefinition(id, type));
-            return this;
-        }
-    }
-
-    public static class UnityPurchasing
-    {
-        /// <summary>Opens the store: the listener gets the unpaid store at once.</summary>
-        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
-        {
-            var store = new UnpaidStore(listener, builder.products);
-            listener.OnInitialized(store, store);
-        }
-
-        /// <summary>The store of this machine, where nothing can be paid. The store names each product by its id; prices are unknown.</summary>
-        sealed class UnpaidStore : IStoreController, IExtensionProvider, IAppleExtensions
-        {
-            readonly IStoreListener listener;
-
-            public ProductCollection products { get; private set; }
-
-            public UnpaidStore(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
-            {
-                this.listener = listener;
-                this.products = new ProductCollection(definitions.Select(definition => new Product(definition, new ProductMetadata(string.Empty, definition.id))).ToArray());
-            }
-
-            public void InitiatePurchase(string productId) => this.listener.OnPurchaseFailed(this.products.WithID(productId), PurchaseFailureReason.PurchasingUnavailable);
-
-            public void RestoreTransactions(Action<bool> callback) => callback(false);
-
-            public T GetExtension<T>() where T : IStoreExtension => this is T extension ? extension : default(T);
-        }
-    }
+			public T GetExtension<T>() where T : IStoreExtension => this is T extension ? extension : default(T);
+		}
+	}
 }

@@ -14,12 +14,10 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public Transform parent { get => parentTransform; set => SetParent(value); }
+		public Transform parent => parentTransform;
 		public Transform root => parentTransform == null ? this : parentTransform.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+		Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
 		public Vector3 position
 		{
@@ -27,7 +25,7 @@ namespace UnityEngine
 			set => localPosition = parentTransform == null ? value : Vector3.Scale(Inverse(parentTransform.lossyScale), parentTransform.rotation.inverse * (value - parentTransform.position));
 		}
 
-		public Quaternion rotation
+		Quaternion rotation
 		{
 			get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
 			set => localRotation = parentTransform == null ? value : parentTransform.rotation.inverse * value;
@@ -57,16 +55,8 @@ namespace UnityEngine
 			EngineLoop.Refresh(gameObject);
 		}
 
-		/// <summary>A direct child by name, or a "child/grandchild" path.</summary>
-		public Transform Find(string path)
-		{
-			Transform found = this;
-			foreach (string part in path.Split('/'))
-			{
-				found = found?.children.FirstOrDefault(c => c.name == part);
-			}
-			return found;
-		}
+		/// <summary>A direct child by name.</summary>
+		public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
 	}
 
 	/// <summary>Every GameObject of the stand-in carries one, so GetComponent&lt;RectTransform&gt;() always answers.

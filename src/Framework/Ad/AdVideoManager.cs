@@ -9,14 +9,14 @@ namespace Client.Framework.Ad
     public class AdVideoManager : GameSingleton<AdVideoManager>
     {
         /// <summary>
-        /// True from Show until the plugin reports the close.
+        /// Showから閉じるまでtrue
         /// </summary>
         public bool playing { get; private set; }
 
         AdPlugin plugin;
 
         /// <summary>
-        /// 初期化: the plugin lives on this object and loads the first video.
+        /// 初期化（プラグインを付けて最初の動画を読み込む）
         /// </summary>
         public override void Initialize()
         {
@@ -36,7 +36,7 @@ namespace Client.Framework.Ad
         }
 
         /// <summary>
-        /// 再生: onFinished gets true only when the video rewarded before it closed.
+        /// 再生。報酬を得て閉じた時だけonFinishedにtrueを渡す
         /// </summary>
         public void Show(Action<bool> onFinished)
         {

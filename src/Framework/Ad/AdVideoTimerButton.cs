@@ -10,7 +10,7 @@ namespace Client.Framework.Ad
     public class AdVideoTimerButton : MonoBehaviour
     {
         /// <summary>
-        /// 動画再生: onFinished gets the video's result.
+        /// 動画を再生し、結果をonFinishedに渡す
         /// </summary>
         public void ShowMovie(Action<bool> onFinished)
         {

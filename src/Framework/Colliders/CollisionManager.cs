@@ -10,11 +10,12 @@ namespace Client.Framework.Colliders
     /// </summary>
     public class CollisionManager : SceneSingleton<CollisionManager>
     {
-        public float radius = 0.6f;
+        /// <summary>当たりの半径</summary>
+        const float Radius = 0.6f;
 
-        int division = 1;
-        Rect area = new Rect(0f, 0f, 1f, 1f);
-        bool[,] attributeTable = new bool[(int)CollisionConfig.AttributeType.Num, (int)CollisionConfig.AttributeType.Num];
+        int division;
+        Rect area;
+        bool[,] attributeTable;
         List<ICollisionObject> objectList = new List<ICollisionObject>();
 
         public void Initialize(int division, Rect area)
@@ -53,8 +54,8 @@ namespace Client.Framework.Colliders
                     {
                         continue;
                     }
-                    Vector3 d = a.collisionPosition - b.collisionPosition;
-                    if (d.x * d.x + d.y * d.y <= this.radius * this.radius)
+                    Vector3 delta = a.collisionPosition - b.collisionPosition;
+                    if (delta.x * delta.x + delta.y * delta.y <= Radius * Radius)
                     {
                         a.OnCollision(b);
                         b.OnCollision(a);

@@ -21,9 +21,9 @@ namespace Client.Framework.Core
             SetInt(key, GetInt(key) + value, save);
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key)
         {
-            return PlayerPrefs.GetString(key, defaultValue);
+            return PlayerPrefs.GetString(key);
         }
 
         public static void SetString(string key, string value, bool save = false)
@@ -32,15 +32,16 @@ namespace Client.Framework.Core
             _Save(save);
         }
 
-        public static long GetLong(string key, long defaultValue = 0)
+        public static long GetLong(string key)
         {
             long value;
-            return long.TryParse(PlayerPrefs.GetString(key), out value) ? value : defaultValue;
+            long.TryParse(PlayerPrefs.GetString(key), out value);
+            return value;
         }
 
-        public static void SetLong(string key, long value, bool save = false)
+        public static void SetLong(string key, long value)
         {
-            SetString(key, value.ToString(), save);
+            PlayerPrefs.SetString(key, value.ToString());
         }
 
         public static void DeleteAll()

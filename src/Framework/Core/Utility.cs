@@ -13,12 +13,11 @@ namespace Client.Framework.Core
             return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         }
 
-        /// <summary>"#rrggbb" または "#rrggbbaa" 形式の文字列を色に変換します。</summary>
+        /// <summary>"#rrggbb" 形式の文字列を色に変換します。</summary>
         public static Color ColorTranslator_FromHtml(string html)
         {
             string hex = html.TrimStart('#');
-            float alpha = hex.Length >= 8 ? _HexByte(hex, 6) : 1f;
-            return new Color(_HexByte(hex, 0), _HexByte(hex, 2), _HexByte(hex, 4), alpha);
+            return new Color(_HexByte(hex, 0), _HexByte(hex, 2), _HexByte(hex, 4));
         }
 
         /// <summary>flagにmaskのビットが全て立っているかを返します。</summary>

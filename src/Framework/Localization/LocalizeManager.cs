@@ -34,8 +34,7 @@ namespace Client.Framework.Localization
             {
                 return string.Empty;
             }
-            string text = texts[this.GetCurrentShortLang()];
-            return args.Length == 0 ? text : string.Format(text, args);
+            return string.Format(texts[this.GetCurrentShortLang()], args);
         }
     }
 }

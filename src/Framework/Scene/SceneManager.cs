@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Client.Framework.Core;
 
@@ -7,7 +6,6 @@ namespace Client.Framework.Scene
     /// <summary>フェードを挟んでシーンを切り替えます。</summary>
     public class SceneManager : GameSingleton<SceneManager>
     {
-        private Dictionary<string, IFade> transitions = new Dictionary<string, IFade>();
         private IFade fade;
         private float fadeTime;
         private float elapsedTime;
@@ -41,12 +39,11 @@ namespace Client.Framework.Scene
 
         private void _StartFade(float time, string transition, float range)
         {
-            if (!this.transitions.TryGetValue(transition, out this.fade))
+            if (this.fade == null)
             {
                 var obj = new GameObject(transition);
                 obj.transform.SetParent(this.transform);
                 this.fade = obj.AddComponent<ColorFadeTransition>();
-                this.transitions[transition] = this.fade;
             }
             this.fadeTime = time;
             this.elapsedTime = 0f;

@@ -6,8 +6,6 @@ namespace Client.Framework.Server
     public class GemManager : GameSingleton<GemManager>
     {
         private const string SaveKey = "Gem";
-        /// <summary>サーバの残高へまだ送っていない増減</summary>
-        private const string UnsentKey = "GemUnsent";
 
         /// <summary>所持ジェム</summary>
         public int Gems
@@ -15,13 +13,9 @@ namespace Client.Framework.Server
             get { return PlayerPrefsEx.GetInt(SaveKey); }
         }
 
-        /// <summary>saveがtrueなら即座に保存し、syncがtrueならサーバへ送る増減として記録します（送信はしません）。</summary>
+        /// <summary>ジェムを増減します。saveがtrueなら即座に保存します。syncはサーバ同期の指定ですが、サーバは呼びません。</summary>
         public void Add(int value, bool save, bool sync)
         {
-            if (sync)
-            {
-                PlayerPrefsEx.AddInt(UnsentKey, value);
-            }
             PlayerPrefsEx.AddInt(SaveKey, value, save);
         }
     }

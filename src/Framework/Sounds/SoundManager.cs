@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Client.Framework.Core;
@@ -79,12 +80,12 @@ namespace Client.Framework.Sounds
 
         public void LoadSE(params string[] names)
         {
-            GameSingleton<ResourceManager>.Instance.Loads<AudioClip>(_Paths(SEPath, names));
+            GameSingleton<ResourceManager>.Instance.Loads<AudioClip>(Array.ConvertAll(names, name => SEPath + name));
         }
 
         public void LoadBGM(params string[] names)
         {
-            GameSingleton<ResourceManager>.Instance.Loads<AudioClip>(_Paths(BGMPath, names));
+            GameSingleton<ResourceManager>.Instance.Loads<AudioClip>(Array.ConvertAll(names, name => BGMPath + name));
         }
 
         /// <summary>読み込んだSEを名前で鳴らせるようにする</summary>
@@ -158,16 +159,6 @@ namespace Client.Framework.Sounds
             }
             // Follows the menu's volume changes while playing.
             this.bgmSource.volume = this.volume.Mute ? 0f : this.volume.BGM * Mathf.Max(this.fadeRate, 0f);
-        }
-
-        private static string[] _Paths(string folder, string[] names)
-        {
-            string[] paths = new string[names.Length];
-            for (int i = 0; i < names.Length; i++)
-            {
-                paths[i] = folder + names[i];
-            }
-            return paths;
         }
     }
 }

@@ -8,15 +8,11 @@ namespace Client.Framework.Tiled
     /// </summary>
     public class TiledMap : TiledBase
     {
-        public int width;
-        public int height;
         public List<Layer> layers = new List<Layer>();
         public List<Tileset> tilesets = new List<Tileset>();
 
         public override void Parse(JsonData json)
         {
-            this.width = (int)json["width"];
-            this.height = (int)json["height"];
             foreach (JsonData data in json["layers"])
             {
                 var layer = new Layer();

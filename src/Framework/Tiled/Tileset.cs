@@ -10,7 +10,6 @@ namespace Client.Framework.Tiled
     {
         public string name;
         public int firstgid;
-        public int tilecount;
         Dictionary<int, string> spriteNames = new Dictionary<int, string>();
 
         public Tileset()
@@ -21,7 +20,6 @@ namespace Client.Framework.Tiled
         {
             this.name = tileset.name;
             this.firstgid = tileset.firstgid;
-            this.tilecount = tileset.tilecount;
             this.spriteNames = new Dictionary<int, string>(tileset.spriteNames);
         }
 
@@ -29,7 +27,6 @@ namespace Client.Framework.Tiled
         {
             this.name = (string)json["name"];
             this.firstgid = (int)json["firstgid"];
-            this.tilecount = (int)json["tilecount"];
         }
 
         public void SetSpriteName(int id, string spriteName)

@@ -7,7 +7,7 @@ namespace Client.Framework.Vender
     public class RecordManager : SceneSingleton<RecordManager>
     {
         /// <summary>録画の状態</summary>
-        public RecorderState state { get; private set; }
+        private RecorderState state;
 
         private bool replay;
 

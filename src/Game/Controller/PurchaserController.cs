@@ -53,10 +53,10 @@ namespace Client.Game.Controller
             UnityPurchasing.Initialize(this, builder);
         }
 
-        /// <summary>商品情報 (an unknown key gives nothing: count 0)</summary>
+        /// <summary>商品情報</summary>
         public ItemData GetItemData(string key)
         {
-            return itemDataList.Find(item => item.id == key) ?? new ItemData { id = key };
+            return itemDataList.Find(item => item.id == key);
         }
 
         /// <summary>購入ダイアログ表示 (the dialog lives under this controller, so it goes with the scene)</summary>
@@ -67,8 +67,7 @@ namespace Client.Game.Controller
                 this.purchaseDialog = new GameObject("PurchaseDialog").AddComponent<PurchaseDialog>();
                 this.purchaseDialog.transform.SetParent(this.transform, false);
             }
-            var products = this.controller == null ? new Product[0] : this.controller.products.all;
-            this.purchaseDialog.Show(products, this._Buy, this._Restore, onClosed);
+            this.purchaseDialog.Show(this.controller.products.all, this._Buy, this._Restore, onClosed);
         }
 
         private void _Buy(string id)
@@ -78,11 +77,6 @@ namespace Client.Game.Controller
 
         private void _Restore()
         {
-            if (this.extensions == null)
-            {
-                this.onBuySuccess(IdPrefix + "restore.failed");
-                return;
-            }
             this.extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => this.onBuySuccess(IdPrefix + (result ? "restore.success" : "restore.failed")));
         }
 

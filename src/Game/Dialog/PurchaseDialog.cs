@@ -15,15 +15,9 @@ namespace Client.Game.Dialog
 	public class PurchaseDialog : AnimationDialog
 	{
 		private List<GameObject> buttonList = new List<GameObject>();
-		private Action<string> onBuy = (a) => { };
-		private Action onRestore = () => { };
-		private Action onClosed = () => { };
 
 		public void Show(Product[] products, Action<string> onBuy, Action onRestore, Action onClosed)
 		{
-			this.onBuy = onBuy;
-			this.onRestore = onRestore;
-			this.onClosed = onClosed;
 			foreach (var button in this.buttonList)
 			{
 				Destroy(button);
@@ -32,21 +26,11 @@ namespace Client.Game.Dialog
 			foreach (var product in products)
 			{
 				string id = product.definition.id;
-				this._CreateButton((product.metadata.localizedTitle + " " + product.metadata.localizedPriceString).Trim(), () => this.onBuy(id));
+				this._CreateButton((product.metadata.localizedTitle + " " + product.metadata.localizedPriceString).Trim(), () => onBuy(id));
 			}
-			this._CreateButton(GameSingleton<LocalizeManager>.Instance.GetText("PURCHASE_DIALOG_BTN_RESTORE"), this.OnClickRestore);
-			this._CreateButton(GameSingleton<LocalizeManager>.Instance.GetText("DIALOG_CANCEL"), this.OnClickClose);
+			this._CreateButton(GameSingleton<LocalizeManager>.Instance.GetText("PURCHASE_DIALOG_BTN_RESTORE"), onRestore);
+			this._CreateButton(GameSingleton<LocalizeManager>.Instance.GetText("DIALOG_CANCEL"), () => this.Hide(onClosed));
 			base.Show();
-		}
-
-		public void OnClickRestore()
-		{
-			this.onRestore();
-		}
-
-		public void OnClickClose()
-		{
-			this.Hide(this.onClosed);
 		}
 
 		/// <summary>A row: a Button whose child Text is the label.</summary>

@@ -1,15 +1,9 @@
 namespace Client.Framework.Behaviours.UI
 {
     /// <summary>
-    /// 押せるかどうかも切り替えられるボタン
+    /// ボタン。呼び出し側は表示の切り替え（SetActive）だけを使う
     /// </summary>
     public class ButtonInteractObserver : ButtonObserver
     {
-        /// <summary>ボタンが押せるか</summary>
-        public bool interactable
-        {
-            get { return this.button.interactable; }
-            set { this.button.interactable = value; }
-        }
     }
 }

@@ -37,7 +37,7 @@ namespace Client.Framework.UI.Dialog
         public void ShowOkDialog(string title, string message, Action onClosed)
         {
             GameObject dialog = this._CreateDialog(title, message);
-            this._CreateButton(dialog, "DIALOG_OK", 0f, () => onClosed());
+            this._CreateButton(dialog, "DIALOG_OK", 0f, onClosed);
         }
 
         /// <summary>はい(1)/いいえ(0)のダイアログ</summary>

@@ -61,7 +61,6 @@ namespace Client.Game.Controller.Actors
 		public bool invincible;
 		public bool pause;
 		public bool isAllView;
-		public bool isRobot;
 		public float fastSpeed = 1f;
 		public float offsetY = 0.3f;
 		public int currentAnimationDir;
@@ -84,6 +83,7 @@ namespace Client.Game.Controller.Actors
 		/// <summary>襲い終わったら戻る状態</summary>
 		public State returnState;
 
+		bool isRobot;
 		int kind;
 		string spriteSheetPath;
 		string spriteName;
@@ -253,7 +253,7 @@ namespace Client.Game.Controller.Actors
 			Tile tile = this.routeController.GetTile(this.dataPosition - this.walkOffset);
 			if (tile != this.currentTile)
 			{
-				ChangeTile(tile);
+				_ChangeTile(tile);
 				if (tile.falling)
 				{
 					ChangeState(State.Fall);
@@ -264,7 +264,7 @@ namespace Client.Game.Controller.Actors
 		}
 
 		/// <summary>マスを移る。離れたマスは通過を数え、プレイヤーなら移動ログに残す</summary>
-		public void ChangeTile(Tile tile)
+		void _ChangeTile(Tile tile)
 		{
 			Tile before = this.currentTile;
 			before.RemoveChara(this);
@@ -289,7 +289,7 @@ namespace Client.Game.Controller.Actors
 			else if (Utility.IsBit(tile.flag, Tile.FlagPortal))
 			{
 				GameSingleton<SoundManager>.Instance.PlaySE("warp");
-				ChangeTile(tile.portalTile);
+				_ChangeTile(tile.portalTile);
 				SetDataPosition(tile.portalTile.position + this.walkOffset);
 			}
 			else if (Utility.IsBit(tile.flag, Tile.FlagStop))

@@ -28,8 +28,6 @@ namespace Client.Game.Controller.Dungeon
         }
 
         public Tile[] tiles = new Tile[0];
-        public RouteType routeType;
-        public List<Room> roomList = new List<Room>();
         public Room parfectRoom;
         public float parfectRoomTime;
         public Vector3 areaDrawCenterPosition;
@@ -41,6 +39,8 @@ namespace Client.Game.Controller.Dungeon
         int width;
         int height;
         int depth;
+        RouteType routeType;
+        List<Room> roomList = new List<Room>();
         Dictionary<int, int> serialFlags = new Dictionary<int, int>();
         bool bloodEffect = true;
         List<Tile> routeLogList = new List<Tile>();

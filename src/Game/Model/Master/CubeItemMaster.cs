@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Client.Game.Model.Master
 {
@@ -8,11 +7,11 @@ namespace Client.Game.Model.Master
 	/// </summary>
 	public class CubeItemMaster
 	{
-		public List<CubeItemModel> allList = new List<CubeItemModel>();
+		public List<CubeItemModel> allList;
 
 		public CubeItemModel Get(int id)
 		{
-			return this.allList.FirstOrDefault(model => model.id == id);
+			return this.allList.Find(model => model.id == id);
 		}
 	}
 }

@@ -48,13 +48,13 @@ namespace Client.Game.View.Tiled
 			foreach (var layer in map.layers)
 			{
 				var mapLayer = new Map2DLayer(layer.name, this.width, this.height);
-				for (int y = 0; y < Mathf.Min(layer.height, this.height); ++y)
+				for (int y = 0; y < this.height; ++y)
 				{
-					for (int x = 0; x < Mathf.Min(layer.width, this.width); ++x)
+					for (int x = 0; x < this.width; ++x)
 					{
 						int gid = layer.GetSerialtileId(x, y);
 						Tileset tileset = map.GetTilesetByGid(gid);
-						if (gid == 0 || tileset == null || tileset.GetSpriteName(gid - tileset.firstgid) == null)
+						if (tileset == null || tileset.GetSpriteName(gid - tileset.firstgid) == null)
 						{
 							continue;
 						}
