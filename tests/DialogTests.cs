@@ -11,13 +11,14 @@ using Client.Game.View.Dialog;
 using Client.Game.View.UI;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The dialogs that no scene holds (jobs 27 to 35), put into the scene as the host's `add` does.</summary>
+	/// <summary>The dialogs that no scene holds (jobs 27 to 36), put into the scene as the host's `add` does.</summary>
 	[Collection("Engine")]
 	public class DialogTests
 	{
@@ -214,6 +215,17 @@ namespace Tests
 			this._Run("tap DeviceChangeInputPasswordDialog.OnClickDecideButton");
 			Assert.Equal("XY34", decided);
 			Assert.False(input.IsActive());
+		}
+
+		[Fact]
+		public void FreePositionButtonFollowsTheDrag()
+		{
+			var button = this._Add<FreePositionButton>();
+			button.transform.position = new Vector3(10, 20, 0);
+			button.OnBeginDrag(new PointerEventData { position = new Vector2(100, 100) });
+			button.OnDrag(new PointerEventData { position = new Vector2(130, 60) });
+			button.OnEndDrag(new PointerEventData { position = new Vector2(130, 60) });
+			Assert.Equal(new Vector3(40, -20, 0), button.transform.position);
 		}
 	}
 }
