@@ -22,6 +22,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -173,26 +174,32 @@ namespace Host
 				.Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).OrderBy(c => !c.gameObject.activeInHierarchy).FirstOrDefault();
 		}
 
-		/// <summary>`tap Type.Method args`: the public method on FindComponent's component, the words converted to its parameters.</summary>
+		/// <summary>`tap Type.Method args`: the public method on FindComponent's component (those its own class declares
+		/// first, then fewer parameters first), the words converted to its parameters; prints what it returns.</summary>
 		void Tap(string text)
 		{
 			var words = text.Split('"').SelectMany((part, i) => i % 2 == 1 ? new[] { part } : part.Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToList();
 			int dot = words[0].LastIndexOf('.');
 			string typeName = words[0].Substring(0, Math.Max(dot, 0)), methodName = words[0].Substring(dot + 1);
 			Component component = FindComponent(typeName) ?? throw new ArgumentException("no component " + typeName);
-			foreach (MethodInfo method in component.GetType().GetMethods().Where(m => m.Name == methodName).OrderBy(m => m.GetParameters().Length))
+			foreach (MethodInfo method in component.GetType().GetMethods().Where(m => m.Name == methodName).OrderBy(m => m.DeclaringType != component.GetType()).ThenBy(m => m.GetParameters().Length))
 			{
 				object[] values = Arguments(method.GetParameters(), words.Skip(1).ToArray());
 				if (values != null)
 				{
-					method.Invoke(component, values);
+					object returned = method.Invoke(component, values);
+					if (method.ReturnType != typeof(void))
+					{
+						current.WriteLine("returned: " + Convert.ToString(returned, CultureInfo.InvariantCulture));
+					}
 					return;
 				}
 			}
 			throw new ArgumentException("no method " + methodName + " taking " + (words.Count - 1) + " argument(s) on " + component.GetType().Name);
 		}
 
-		/// <summary>The words converted to the parameters (int, float, bool as 1/0/true/false, string, enums); a
+		/// <summary>The words converted to the parameters (int, float, bool as 1/0/true/false, string, enums, a
+		/// PointerEventData as its position x,y); a
 		/// parameter past them must be optional or a delegate (given a printing callback). Null when they do not fit.</summary>
 		object[] Arguments(ParameterInfo[] parameters, string[] args)
 		{
@@ -201,10 +208,11 @@ namespace Host
 				return args.Length > parameters.Length ? null : parameters.Select((p, i) =>
 					i >= args.Length ? (typeof(Delegate).IsAssignableFrom(p.ParameterType) ? Callback(p.ParameterType, p.Name) : p.HasDefaultValue ? p.DefaultValue : throw new ArgumentException())
 					: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
+					: p.ParameterType == typeof(PointerEventData) ? new PointerEventData { position = new Vector2(float.Parse(args[i].Split(',')[0], CultureInfo.InvariantCulture), float.Parse(args[i].Split(',')[1], CultureInfo.InvariantCulture)) }
 					: p.ParameterType == typeof(bool) ? args[i] == "1" || args[i].Equals("true", StringComparison.OrdinalIgnoreCase)
 					: Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 			}
-			catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidCastException || e is OverflowException)
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidCastException || e is OverflowException || e is IndexOutOfRangeException)
 			{
 				return null;
 			}

@@ -44,8 +44,9 @@ namespace Host
 			["InventoryRecievedButtonPrefab"] = new[] { "InventoryButtonList" },
 		};
 
-		/// <summary>List fields holding more than the usual 3 placeholders (MenuContainer: one label per ButtonType).</summary>
-		public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int> { ["buttonList"] = 8 };
+		/// <summary>List fields holding other than the usual 3 placeholders (MenuContainer: one label per ButtonType,
+		/// StartDialog: one image per ClearType).</summary>
+		public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int> { ["buttonList"] = 8, ["itemListPrefab"] = Enum.GetValues(typeof(Client.Game.PuzzleParam.ClearType)).Length };
 
 		/// <summary>Fields whose object a scene holds hidden; components deriving from AnimationDialog start hidden too.</summary>
 		public static readonly HashSet<string> Hidden = new HashSet<string> { "debugMenu", "openingBg", "menuRoot", "root", "stageSelectMenuContainer", "resultContainer", "startTelop", "failedTelop", "clearTelop" };

@@ -176,11 +176,9 @@ namespace Tests
 			controller.InterstitialShow(() => completed++);
 			Assert.False(AdMob.Instance.IsInterstitialShow());
 
-			var adStir = controller.gameObject.AddComponent<AdStirPlugin>();
-			bool? played = null;
-			adStir.Show(result => played = result);
-			Assert.False(adStir.IsReady());
-			Assert.False(played);
+			runner.Execute("add AdStirPlugin");
+			Assert.Contains("returned: False", runner.Execute("tap AdStirPlugin.IsReady"));
+			Assert.Contains("callback: onFinished(False)", runner.Execute("tap AdStirPlugin.Show"));
 		}
 
 		[Fact]

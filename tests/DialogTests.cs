@@ -11,7 +11,6 @@ using Client.Game.View.Dialog;
 using Client.Game.View.UI;
 using Host;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Tests.TestSupport;
@@ -30,9 +29,11 @@ namespace Tests
 			return EngineLoop.Objects.Last(root => root.name == typeof(T).Name && root.transform.parent == null).GetComponent<T>();
 		}
 
-		private void _Run(string command)
+		private string _Run(string command)
 		{
-			Assert.DoesNotContain("error", this.runner.Execute(command));
+			string printed = this.runner.Execute(command);
+			Assert.DoesNotContain("error", printed);
+			return printed;
 		}
 
 		private void _Answer(string key)
@@ -128,10 +129,8 @@ namespace Tests
 		public void EvaluateDialogAnswersTheChoice()
 		{
 			var dialog = this._Add<EvaluateDialog>();
-			var result = -1;
-			dialog.Show(choice => result = choice);
-			this._Run("tap EvaluateDialog.OnClickLater");
-			Assert.Equal((int)EvaluateDialog.Result.Later, result);
+			this._Run("tap EvaluateDialog.Show");
+			Assert.Equal("callback: onClosed(" + (int)EvaluateDialog.Result.Later + ")\n", this._Run("tap EvaluateDialog.OnClickLater"));
 			Assert.False(dialog.IsActive());
 		}
 
@@ -160,12 +159,10 @@ namespace Tests
 		[Fact]
 		public void FailedDialogAnswersTheChoice()
 		{
-			var dialog = this._Add<FailedDialog>();
-			var results = new List<FailedDialog.Result>();
-			dialog.Show(results.Add);
-			this._Run("tap FailedDialog.OnClickRetry");
-			this._Run("tap FailedDialog.OnClickExit");
-			Assert.Equal(new[] { FailedDialog.Result.Retry, FailedDialog.Result.Exit }, results);
+			this._Add<FailedDialog>();
+			this._Run("tap FailedDialog.Show");
+			Assert.Contains("callback: onClosed(Retry)", this._Run("tap FailedDialog.OnClickRetry"));
+			Assert.Contains("callback: onClosed(Exit)", this._Run("tap FailedDialog.OnClickExit"));
 		}
 
 		[Fact]
@@ -173,29 +170,31 @@ namespace Tests
 		{
 			var key = GameConfig.AnalyticsVideoType.MovieHealHeart.ToString();
 			var dialog = this._Add<HeartHealDialog>();
-			dialog.Show();
+			this._Run("tap HeartHealDialog.Show");
+			Assert.Contains("movieButtonText: 動画を見てハートを1つ回復", this.runner.Show());
 			Assert.True(_Child<Button>(dialog, "movieButton").interactable);
 			Assert.False(_Child<Button>(dialog, "gemButton").interactable);
 
 			// the time a video was last watched, as the game keeps it
 			PlayerPrefsEx.SetLong("AdWatchedTime" + key, Utility.GetUnixTime());
 			GemManager.Instance.Add(3, true, false);
-			var results = new List<HeartHealDialog.Result>();
-			dialog.Show(results.Add);
+			this._Run("tap HeartHealDialog.Show");
 			Assert.False(_Child<Button>(dialog, "movieButton").interactable);
 			Assert.Contains("動画回復まであと10:00", this.runner.Show());
 			Assert.True(_Child<Button>(dialog, "gemButton").interactable);
-			this._Run("tap HeartHealDialog.OnClickGem");
-			Assert.Equal(new[] { HeartHealDialog.Result.UseGem }, results);
+			Assert.Contains("callback: onClosed(UseGem)", this._Run("tap HeartHealDialog.OnClickGem"));
 		}
 
 		[Fact]
 		public void StartDialogShowsTheImageOfTheClearType()
 		{
 			var dialog = this._Add<StartDialog>();
-			this._Run("tap StartDialog.SetClearType Jelly");
 			var sprites = Field<List<Sprite>>(dialog, "itemListPrefab");
-			Assert.Same(sprites[(int)PuzzleParam.ClearType.Jelly], _Child<Image>(dialog, "itemImage").sprite);
+			foreach (PuzzleParam.ClearType clearType in Enum.GetValues(typeof(PuzzleParam.ClearType)))
+			{
+				this._Run("tap StartDialog.SetClearType " + clearType);
+				Assert.Same(sprites[(int)clearType], _Child<Image>(dialog, "itemImage").sprite);
+			}
 		}
 
 		[Fact]
@@ -209,11 +208,9 @@ namespace Tests
 			Assert.True(closed);
 
 			var input = this._Add<DeviceChangeInputPasswordDialog>();
-			string decided = null;
-			input.Show(text => decided = text);
+			this._Run("tap DeviceChangeInputPasswordDialog.Show");
 			this._Run("type XY34");
-			this._Run("tap DeviceChangeInputPasswordDialog.OnClickDecideButton");
-			Assert.Equal("XY34", decided);
+			Assert.Contains("callback: onClickedDecide(XY34)", this._Run("tap DeviceChangeInputPasswordDialog.OnClickDecideButton"));
 			Assert.False(input.IsActive());
 		}
 
@@ -222,9 +219,9 @@ namespace Tests
 		{
 			var button = this._Add<FreePositionButton>();
 			button.transform.position = new Vector3(10, 20, 0);
-			button.OnBeginDrag(new PointerEventData { position = new Vector2(100, 100) });
-			button.OnDrag(new PointerEventData { position = new Vector2(130, 60) });
-			button.OnEndDrag(new PointerEventData { position = new Vector2(130, 60) });
+			this._Run("tap FreePositionButton.OnBeginDrag 100,100");
+			this._Run("tap FreePositionButton.OnDrag 130,60");
+			this._Run("tap FreePositionButton.OnEndDrag 130,60");
 			Assert.Equal(new Vector3(40, -20, 0), button.transform.position);
 		}
 	}
