@@ -6,6 +6,8 @@ using Client.Framework.Core;
 using Client.Framework.UI.Dialog;
 using Client.Game;
 using Client.Game.Controller;
+using Client.Game.Dialog;
+using Client.Game.Scene;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -98,6 +100,15 @@ namespace Tests
 			admob.ShowInterstitial(() => closed++);
 			Assert.Equal(3, closed);
 			Assert.False(admob.IsInterstitialShow());
+
+			// After it, an ad shows again; a resume while it shows closes it, and the destroyed ad leaves the screen.
+			runner.Wait(150f);
+			admob.ShowInterstitial(() => closed++);
+			Assert.True(admob.IsInterstitialShow());
+			runner.Execute("pause 1");
+			runner.Execute("pause 0");
+			Assert.Equal(4, closed);
+			Assert.DoesNotContain("[AD] YOUR_INTERSTITIAL_AD_UNIT_ID", runner.Show());
 		}
 
 		[Fact]
@@ -201,6 +212,8 @@ namespace Tests
 			OpenStageSelect(runner);
 			int tickets = _Tickets();
 			runner.Execute("tap StageSelectScene.OnClickBuy");
+			// the scene's own dialog, which its _IsActive() checks
+			Assert.True(Field<PurchaseDialog>(runner.Find<StageSelectScene>(), "purchaseDialog").IsActive());
 			Assert.Contains(": " + PurchaserController.NonConsumableItemList[0], runner.Show());
 			runner.Execute("click " + Ticket5);
 			Assert.Contains(": " + PurchaseFailureReason.PurchasingUnavailable, runner.Show());

@@ -43,7 +43,9 @@ namespace Tests
 
 		private static string[] _Listed<T>() where T : Component
 		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Where(button => button.gameObject.activeInHierarchy).Select(button => button.name).OrderBy(name => name).ToArray();
+			// in drawing order
+			return UnityEngine.Object.FindObjectsOfType<T>().Where(button => button.gameObject.activeInHierarchy).Select(button => button.transform.parent).Distinct()
+				.SelectMany(parent => parent.GetComponentsInChildren<T>()).Select(button => button.name).ToArray();
 		}
 
 		private static T _Child<T>(Component parent, string name) where T : Component
@@ -78,7 +80,11 @@ namespace Tests
 
 			GemManager.Instance.Add(12, true, false);
 			this._Run("tap ShopDialog.OnClickGemShopTab");
+			// the pooled rows come back in the order of the first build
+			Assert.Equal(new[] { "ShopItemButton0", "ShopItemButton1" }, _Listed<ShopItemButton>());
 			this._Run("tap ShopDialog.OnClickButtons 2");
+			// a product without a name of its own is named after its item, as in the list
+			Assert.Contains("nameText: コイン", this.runner.Show());
 			this._Run("tap ShopConfirmDialog.OnClickDecide");
 			Assert.Contains("gemText: 2", this.runner.Show());
 			var box = ItemInventory.Instance.GetItemInventryList();

@@ -199,9 +199,12 @@ namespace Tests
 		public void FirstClearOfStageSevenAsksForAReview()
 		{
 			var runner = this._Play(7);
+			// every map starts with the player's zombie alone, so a full clear reads 100%
+			Assert.Equal(1, _Actors().GetBlackCount());
 			runner.Execute("slide down");
 			Assert.True(WaitUntil(runner, () => _Scene().reviewDialog.IsActive(), 40f));
 			Assert.Equal(StageInfo.Result.Clear, StageInfo.Instance.GetResult(7));
+			Assert.InRange(StageInfo.Instance.GetScore(7), 1, 100);
 			runner.Execute("tap ReviewDialog.OnClickYes");
 			runner.Wait(1f);
 			Assert.Equal(1, PlayerPrefsEx.GetInt(GameConfig.SaveKey.AndroidReview.ToString()));

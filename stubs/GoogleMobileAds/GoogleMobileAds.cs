@@ -50,8 +50,8 @@ namespace GoogleMobileAds.Api
             return view;
         }
 
-        /// <summary>Shows a full-screen ad that closes itself ShowSeconds later.</summary>
-        public static void ShowFullScreen(string adUnitId, Action onClosed)
+        /// <summary>Shows a full-screen ad that closes itself ShowSeconds later; returns its view.</summary>
+        public static GameObject ShowFullScreen(string adUnitId, Action onClosed)
         {
             var view = CreateView(adUnitId);
             view.SetActive(true);
@@ -60,6 +60,7 @@ namespace GoogleMobileAds.Api
                 Destroy(view);
                 onClosed();
             });
+            return view;
         }
 
         void Update()
@@ -160,6 +161,7 @@ namespace GoogleMobileAds.Api
         readonly string adUnitId;
         bool loaded;
         bool destroyed;
+        GameObject view;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -182,15 +184,22 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             this.loaded = false;
-            AdNetwork.ShowFullScreen(this.adUnitId, () =>
+            this.view = AdNetwork.ShowFullScreen(this.adUnitId, () =>
             {
                 if (this.destroyed) return;
                 this.OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }
 
-        /// <summary>A destroyed ad raises nothing more.</summary>
-        public void Destroy() => this.destroyed = true;
+        /// <summary>A destroyed ad raises nothing more and shows nothing.</summary>
+        public void Destroy()
+        {
+            this.destroyed = true;
+            if (this.view != null)
+            {
+                UnityEngine.Object.Destroy(this.view);
+            }
+        }
     }
 
     /// <summary>The one rewarded video of the app: a shown video opens, starts, rewards and closes.</summary>

@@ -20,6 +20,8 @@ namespace Client.Framework.Pools
             if (this.pools.TryGetValue(prefab, out pool) && pool.Count > 0)
             {
                 obj = pool.Pop();
+                // 新しく作ったものと同じく親を外す（次の親の末尾に並ぶ）
+                obj.transform.SetParent(null);
             }
             else
             {

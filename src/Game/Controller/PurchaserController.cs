@@ -41,7 +41,9 @@ namespace Client.Game.Controller
 
         private IStoreController controller;
         private IExtensionProvider extensions;
-        private PurchaseDialog purchaseDialog;
+
+        /// <summary>購入ダイアログ (the scene's own, when it holds one)</summary>
+        public PurchaseDialog purchaseDialog;
 
         void Awake()
         {
@@ -59,7 +61,7 @@ namespace Client.Game.Controller
             return itemDataList.Find(item => item.id == key);
         }
 
-        /// <summary>購入ダイアログ表示 (the dialog lives under this controller, so it goes with the scene)</summary>
+        /// <summary>購入ダイアログ表示 (without the scene's own, one is made under this controller, so it goes with the scene)</summary>
         public void ShowItemDialog(Action onClosed)
         {
             if (this.purchaseDialog == null)

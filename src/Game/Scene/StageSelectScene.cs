@@ -189,6 +189,7 @@ namespace Client.Game.Scene
 
                 // 入金通知コールバック
                 SceneSingleton<PurchaserController>.Instance.onBuySuccess = OnBuySuccess;
+                SceneSingleton<PurchaserController>.Instance.purchaseDialog = purchaseDialog;
 
                 infomationText.text = LocalizeManager.Instance.GetText("STAGE_SELECT_MENU_USERID", UserIdManager.Instance.userId , NativeManager.Instance.GetVersion());
 

@@ -1,8 +1,10 @@
 using System;
 using Client.Framework.Behaviours.UI.Dialog;
 using Client.Framework.Core;
+using Client.Framework.Dao;
 using Client.Game.Controller.Items;
 using Client.Game.Model;
+using Client.Game.Model.Master;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,7 +28,9 @@ namespace Client.Game.View.UI
 		{
 			var product = Singleton<ProductController>.Instance.Get(model.productId);
 			var isGem = model.GetShopType() == ShopModel.ShopType.GemShop;
-			this.nameText.text = product.name;
+			// 商品名が無ければアイテム名（ショップの一覧と同じ）
+			var item = GameSingleton<MasterManager>.Instance.Get<ItemMaster>().Get(product.itemDataList[0].itemId);
+			this.nameText.text = string.IsNullOrEmpty(product.name) ? item.name : product.name;
 			this.countText.text = "x" + product.itemDataList[0].count;
 			this.priceText.text = (isGem ? model.gem : model.coin).ToString();
 			this.gemIcon.SetActive(isGem);
