@@ -66,6 +66,7 @@ namespace Client
                 choicesLogo.gameObject.SetActive(false);
 
                 root.SetActive(true);
+                icon.gameObject.SetActive(true);
 
                 // The root is activated before registering. Later fields are registered only when
                 // they have content.
@@ -78,6 +79,7 @@ namespace Client
                 // Only the first image is shown, and any others are ignored.
                 if (images != null && images.Count > 0)
                 {
+                    image.gameObject.SetActive(true);
                     image.texture = images[0];
 
                     if (image.texture != null)
@@ -125,6 +127,7 @@ namespace Client
                 {
                     // The badge is picked by exact store name. Any other value, including null,
                     // hides the image.
+                    storeImage.gameObject.SetActive(true);
                     if (appInstallAd.GetStore() == "App Store")
                     {
                         storeImage.sprite = itunesStoreImage;
@@ -171,6 +174,7 @@ namespace Client
             }
 
             icon.texture = contentAd.GetLogoTexture();
+            icon.gameObject.SetActive(true);
 
             if (icon.texture == null)
             {
@@ -179,6 +183,7 @@ namespace Client
             }
 
             choicesLogo.texture = contentAd.GetAdChoicesLogoTexture();
+            choicesLogo.gameObject.SetActive(true);
             if (choicesLogo.texture == null)
             {
                 Debug.Log("SetNativeContent : choicesLogo.texture = null");

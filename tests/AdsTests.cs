@@ -8,8 +8,10 @@ using Client.Game;
 using Client.Game.Controller;
 using Client.Game.Dialog;
 using Client.Game.Scene;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 using static Tests.TestSupport;
 
@@ -163,6 +165,11 @@ namespace Tests
 				Assert.Contains(": " + (appInstall != null ? appInstall.GetHeadlineText() : content.GetHeadlineText()), runner.Show());
 			}
 			Assert.Equal(2, kinds.Count);
+
+			// A content ad after an app install ad shows its choices logo again.
+			observer.SetNativeAppInstall(new NativeAppInstallAd("install"));
+			observer.SetNativeContent(new NativeContentAd("content"));
+			Assert.True(Field<RawImage>(observer, "choicesLogo").gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -186,6 +193,7 @@ namespace Tests
 
 			controller.InterstitialShow(() => completed++);
 			Assert.False(AdMob.Instance.IsInterstitialShow());
+			Assert.Equal(2, completed);
 
 			runner.Execute("add AdStirPlugin");
 			Assert.Contains("returned: False", runner.Execute("tap AdStirPlugin.IsReady"));

@@ -108,6 +108,9 @@ namespace Tests
 			this._Answer("DIALOG_OK");
 			Assert.Equal(tickets + 5, PlayerPrefsEx.GetInt(GameConfig.SaveKey.FastItemCount.ToString()));
 			Assert.Single(_Listed<InventoryButtonList>());
+			this._Run("tap InventoryDialog.OnClickRecievedTab");
+			Assert.Single(_Listed<InventoryButtonList>());
+			this._Run("tap InventoryDialog.OnClickNonRecieveTab");
 			this._Run("tap InventoryDialog.OnClickAllRecieve");
 			this._Answer("DIALOG_YES");
 			this._Answer("DIALOG_OK");
@@ -148,7 +151,11 @@ namespace Tests
 			dialog.Show(100, 2, results.Add);
 			this._Run("tap ClearResultDialog.OnClickExit");
 			Assert.Empty(results);
-			this.runner.Wait(2f);
+			// a pause halfway holds the stars where they are
+			this.runner.Wait(1f);
+			this._Run("pause 1");
+			this._Run("pause 0");
+			this.runner.Wait(1f);
 			Assert.Contains("コイン100枚GET!", this.runner.Show());
 			Assert.Equal(2, dialog.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("starList")));
 			Assert.True(GameSingleton<AdVideoManager>.Instance.IsReady());

@@ -105,9 +105,9 @@ namespace Tests
 			}, 10f));
 			Assert.False(SceneSingleton<ScriptEngine>.Instance.IsExistLabel("StageSelectSceneStage10"));
 
-			// Started again, the stage select shows neither.
-			runner = this._StageSelect(() => { });
-			Assert.Equal(11, _Frames().Length);
+			// Started again, even with stage 10 the furthest again (as the debug entry writes it), the stage select shows neither.
+			runner = this._StageSelect(() => PlayerPrefsEx.SetInt("ForwordStage", 10));
+			Assert.Equal(10, _Frames().Length);
 			Assert.False(SceneSingleton<DialogManager>.Instance.IsActive());
 			Assert.Null(runner.Find<CollectionDialog>());
 		}

@@ -15,9 +15,6 @@ namespace DG.Tweening
 
         /// <summary>Moves the tween on by seconds; returns the seconds left over once it is complete, or -1 while it runs.</summary>
         internal abstract float Advance(float seconds);
-
-        /// <summary>Goes back to the start values.</summary>
-        internal abstract void Rewind();
     }
 
     /// <summary>Moves one value from where it is when the tween starts to an end value (DOTween's default ease, OutQuad).</summary>
@@ -50,15 +47,6 @@ namespace DG.Tweening
             float t = this.duration > 0 ? Mathf.Min(1f, this.elapsed / this.duration) : 1f;
             this.setter(this.startValue + (this.endValue - this.startValue) * (t * (2f - t)));
             return this.elapsed >= this.duration ? this.elapsed - this.duration : -1f;
-        }
-
-        internal override void Rewind()
-        {
-            this.elapsed = 0;
-            if (this.started)
-            {
-                this.setter(this.startValue);
-            }
         }
     }
 
@@ -122,19 +110,6 @@ namespace DG.Tweening
             }
             return seconds;
         }
-
-        internal override void Rewind()
-        {
-            for (int i = this.steps.Count - 1; i >= 0; i--)
-            {
-                this.steps[i].elapsed = 0;
-                if (this.steps[i].tween != null)
-                {
-                    this.steps[i].tween.Rewind();
-                }
-            }
-            this.index = 0;
-        }
     }
 
     /// <summary>The hidden object whose Update plays the tweens.</summary>
@@ -182,12 +157,11 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Plays every live tween again from its start.</summary>
-        public static void RestartAll()
+        /// <summary>Plays every live tween on from where it paused.</summary>
+        public static void PlayAll()
         {
             foreach (var tween in tweens)
             {
-                tween.Rewind();
                 tween.isPlaying = true;
             }
         }

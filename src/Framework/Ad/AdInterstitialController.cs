@@ -77,6 +77,10 @@ namespace Client.Framework.Ad
                     onCompleted();
                 });
             }
+            else
+            {
+                onCompleted();
+            }
         }
     }
 }

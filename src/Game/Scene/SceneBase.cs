@@ -63,7 +63,7 @@ namespace Client.Game.Scene
                 return;
 
             //Tween復帰
-            DOTween.RestartAll();
+            DOTween.PlayAll();
 
             //復帰
             if (!initalized)

@@ -50,6 +50,8 @@ namespace Client.Game.View.Dialog
 						{
 							addCoinText.transform.parent.gameObject.SetActive(true);
 							buttonActive = (GameSingleton<AdVideoManager>.Instance.IsReady());
+							movieButton.interactable = buttonActive;
+							movieButton.image.raycastTarget  = buttonActive;
 							PlayTextAnimation();
 						}
 					});
