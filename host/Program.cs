@@ -1,7 +1,7 @@
 // README-API: the host's public API for tests (namespace Host).
 //   var runner = new Runner(dataPath);   // resets the engine stand-in and the game's static fields, reads PlayerPrefs
 //                                        // from dataPath (null: GAME_DATA_PATH, else ~/.zombiegame), loads BootScene
-//   string printed = runner.Execute("tap TitleScene.OnClickMenu 3");   // one command of shared/JOBS.md's table;
+//   string printed = runner.Execute("tap TitleScene.OnClickMenu 3");   // one command of the README's table;
 //                                        // returns what it printed
 //   runner.Wait(2f);  runner.Step();     // runs 2 s of frames / one frame (1/60 s each)
 //   runner.SceneName                     // the active scene's name

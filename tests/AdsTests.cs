@@ -17,7 +17,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The ads (jobs 22 to 26) and the stage select's video ticket and purchase (jobs 9 and 10).</summary>
+	/// <summary>The ads and the stage select's video ticket and purchase.</summary>
 	[Collection("Engine")]
 	public class AdsTests
 	{

@@ -9,7 +9,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The start (job 1) and pause and resume (job 21).</summary>
+	/// <summary>The start, and pause and resume.</summary>
 	[Collection("Engine")]
 	public class BootTests
 	{

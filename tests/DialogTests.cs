@@ -17,7 +17,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The dialogs that no scene holds (jobs 27 to 36), put into the scene as the host's `add` does.</summary>
+	/// <summary>The dialogs that no scene holds, put into the scene as the host's `add` does.</summary>
 	[Collection("Engine")]
 	public class DialogTests
 	{

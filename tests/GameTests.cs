@@ -15,7 +15,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The game (jobs 14 to 20).</summary>
+	/// <summary>The stage play.</summary>
 	[Collection("Engine")]
 	public class GameTests
 	{

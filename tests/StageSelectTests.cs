@@ -21,7 +21,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The stage select (jobs 6 to 8 and 11 to 13) and its tutorial script (job 18).</summary>
+	/// <summary>The stage select and its tutorial script.</summary>
 	[Collection("Engine")]
 	public class StageSelectTests
 	{

@@ -10,7 +10,7 @@ using static Tests.TestSupport;
 
 namespace Tests
 {
-	/// <summary>The title screen (jobs 2 to 5).</summary>
+	/// <summary>The title screen.</summary>
 	[Collection("Engine")]
 	public class TitleTests
 	{
