@@ -131,7 +131,7 @@ namespace Client
 
 				PlayerPrefsEx.SetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), turnOn, true);
 				this._UpdateBlood(turnOn);
-				this.routeController.SetBloodEffect(turnOn == 0 ? true : false);
+				this.routeController.SetBloodEffect(turnOn == 0);
 			}
 			else if (index == (int)ButtonType.BGM)
 			{

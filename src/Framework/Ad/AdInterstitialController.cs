@@ -35,9 +35,7 @@ namespace Client.Framework.Ad
         {
             if (pauseStatus == false)
             {
-                var t = Utility.GetUnixTime();
-
-                adShowedTime = t;
+                adShowedTime = Utility.GetUnixTime();
 
                 PlayerPrefsEx.SetLong(SaveKey.InterstitialShowedTime.ToString(), adShowedTime);
             }
@@ -64,7 +62,7 @@ namespace Client.Framework.Ad
             // 60, the next ad may show from 1060.
             var e = (int)(n - adShowedTime);
 
-            if ((e >= interstisialInterval))
+            if (e >= interstisialInterval)
             {
                 adShowedCount++;
                 

@@ -38,7 +38,7 @@ namespace Client.Framework.Ad
 
         public override bool IsReady()
         {
-            var rewardBasedVideo = (GoogleMobileAds.Api.RewardBasedVideoAd)GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
+            var rewardBasedVideo = RewardBasedVideoAd.Instance;
             if (rewardBasedVideo == null) return false;
             return rewardBasedVideo.IsLoaded();
         }
@@ -48,7 +48,7 @@ namespace Client.Framework.Ad
         {
             // Stored before showing so that Update can deliver the result later.
             this.onFinished = onFinished;
-            var rewardBasedVideo = (GoogleMobileAds.Api.RewardBasedVideoAd)GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
+            var rewardBasedVideo = RewardBasedVideoAd.Instance;
             
             if (rewardBasedVideo.IsLoaded())
             {
@@ -71,7 +71,7 @@ namespace Client.Framework.Ad
         {
             string adUnitId = android_Movie;
             
-            var rewardBasedVideo = (GoogleMobileAds.Api.RewardBasedVideoAd)GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
+            var rewardBasedVideo = RewardBasedVideoAd.Instance;
 
             // Create an empty ad request.
             AdRequest request = new AdRequest.Builder().Build();
@@ -89,7 +89,7 @@ namespace Client.Framework.Ad
         {
             // The instance is shared, so each handler is removed before it is added, keeping one
             // subscription per handler if this runs again.
-            var rewardBasedVideo = (GoogleMobileAds.Api.RewardBasedVideoAd)GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
+            var rewardBasedVideo = RewardBasedVideoAd.Instance;
 
           
             // Called when an ad request has successfully loaded.

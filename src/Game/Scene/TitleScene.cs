@@ -208,7 +208,6 @@ namespace Client.Game.Scene
 						if(clickStartButton == true
 							&& debugMenu.activeSelf == false
 							&& SceneSingleton<DialogManager>.Instance.IsActive(true) == false
-							&& debugMenu.activeSelf == false
 							&& closeInterval <= 0.0f
 							)
 						{

@@ -33,7 +33,7 @@ namespace Client.Game.Scene.Zombie
 			AddButton("データリセット", () =>
 				{
 					// Clears every saved value, including settings and items.
-					Client.Framework.Core.PlayerPrefsEx.DeleteAll();
+					PlayerPrefsEx.DeleteAll();
 				});
 		}
 	}

@@ -268,7 +268,7 @@ namespace Client.Game.Scene.Zombie
             Singleton<StageInfo>.Instance.Initialize();
 
             routeController = new RouteController();
-            routeController.SetBloodEffect(PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0) == 0 ? true : false);
+            routeController.SetBloodEffect(PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0) == 0);
 
             menuContainer.onClicked = OnClickMenu;
             menuContainer.routeController = routeController;
@@ -285,7 +285,7 @@ namespace Client.Game.Scene.Zombie
 
             SceneSingleton<ScriptEngine>.Instance.Initialize(scriptContainer,
                 GameSingleton<MasterManager>.Instance.Get<ScriptCommandMaster>(),
-                GameSingleton<MasterManager>.Instance.Get<ScriptVarMaster>()); ;
+                GameSingleton<MasterManager>.Instance.Get<ScriptVarMaster>());
             scriptContainer.Initialize(itemDialog);
 
             SceneSingleton<HumanActorManager>.Instance.onExitActor = (count) =>
@@ -821,7 +821,7 @@ namespace Client.Game.Scene.Zombie
             }
             // Only 0 pauses; any other value resumes. The value is then forwarded to the current
             // state.
-            pause = select == 0 ? true : false;
+            pause = select == 0;
             if (pause)
             {
                 SceneSingleton<RecordManager>.Instance.Pause();
@@ -844,7 +844,6 @@ namespace Client.Game.Scene.Zombie
         /// </summary>
         IEnumerator _TileFall(Tile tile, int i, float interval)
         {
-            var height = tile.position.z;
             yield return new WaitForSeconds(i * interval);
             tile.StartFall();
         }

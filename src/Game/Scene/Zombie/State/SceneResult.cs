@@ -17,7 +17,7 @@ using DG.Tweening;
 
 namespace Client.Game.Scene.Zombie.State
 {
-	public class SceneResult : FSMState<global::Client.Game.Scene.Zombie.ZombieScene>
+	public class SceneResult : FSMState<ZombieScene>
 	{
 		bool result;
 		bool nextStage;
@@ -29,12 +29,7 @@ namespace Client.Game.Scene.Zombie.State
 		{
 			nextScene = string.Empty;
 
-			var list = new List<int>();
-			list.Add(7);
-			list.Add(18);
-			list.Add(29);
-
-			reviewDialogStageList = list;
+			reviewDialogStageList = new List<int> { 7, 18, 29 };
 		}
 
 		public override void OnStart(object param)
@@ -45,9 +40,9 @@ namespace Client.Game.Scene.Zombie.State
 
 			entity.menuContainer.SetActive(false);
 
-			var data = (global::Client.Game.Scene.Zombie.ZombieScene.TelopData)param;
+			var data = (ZombieScene.TelopData)param;
 			nextScene = data.nextScene;
-			result = data.telopType == global::Client.Game.Scene.Zombie.ZombieScene.TelopData.TelopType.Infected ? true : false;
+			result = data.telopType == ZombieScene.TelopData.TelopType.Infected;
 
 			StageProgressManager
 			.Instance

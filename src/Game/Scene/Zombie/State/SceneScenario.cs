@@ -11,7 +11,7 @@ using UnityEngine;
 
 namespace Client.Game.Scene.Zombie.State
 {
-	public class SceneScenario : FSMState<global::Client.Game.Scene.Zombie.ZombieScene>
+	public class SceneScenario : FSMState<ZombieScene>
 	{
 		public override void OnStart(object param)
 		{

@@ -9,7 +9,7 @@ using Client.Game.Controller.Route;
 
 namespace Client.Game.Scene.Zombie.State
 {
-	public class SceneScript : FSMState<global::Client.Game.Scene.Zombie.ZombieScene>
+	public class SceneScript : FSMState<ZombieScene>
 	{
 		public override void OnStart(object param)
 		{

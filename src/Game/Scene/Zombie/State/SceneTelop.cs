@@ -12,7 +12,7 @@ using Client.Framework.Behaviours;
 
 namespace Client.Game.Scene.Zombie.State
 {
-	public class SceneTelop : FSMState<global::Client.Game.Scene.Zombie.ZombieScene>
+	public class SceneTelop : FSMState<ZombieScene>
 	{
 		private int step;
 		private Tile inputUserTile;
@@ -21,9 +21,6 @@ namespace Client.Game.Scene.Zombie.State
 		{
 			entity.menuContainer.SetActive(false);
 			
-			var buttonPosition1 = entity.worldButton.transform.localPosition;
-			var buttonPosition2 = entity.groupButton.transform.localPosition;
-
 			var data = (ZombieScene.TelopData)param;
 			var telop = entity.startTelop;
 			if (data.telopType == ZombieScene.TelopData.TelopType.Infected)
@@ -105,7 +102,6 @@ namespace Client.Game.Scene.Zombie.State
 			for (int slideY = 0; slideY < 32; slideY++)
 			{
 				int stageY = 32 - (slideY + 1);
-				int sizeY = 32 - stageY;
 				bool findIndex = false;
 
 				int y = 31;
@@ -157,7 +153,6 @@ namespace Client.Game.Scene.Zombie.State
 			for (int slideX = 1; slideX < 32; slideX++)
 			{
 				int stageX = 32 - (slideX + 1);
-				int sizeX = 32 - stageX;
 
 				int i = 0;
 				bool findIndex = false;
