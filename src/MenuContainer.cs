@@ -69,8 +69,8 @@ namespace Client
 		private void Start()
 		{
 			this._UpdateBlood(PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0));
-			this._UpdateSound("BGM", 3, GameSingleton<SoundManager>.Instance.volume.BGM);
-			this._UpdateSound("SE", 4, GameSingleton<SoundManager>.Instance.volume.SE);
+			this._UpdateSound("BGM", (int)ButtonType.BGM, GameSingleton<SoundManager>.Instance.volume.BGM);
+			this._UpdateSound("SE", (int)ButtonType.SE, GameSingleton<SoundManager>.Instance.volume.SE);
 		}
 
 		public void OnMenuButton()
@@ -79,8 +79,8 @@ namespace Client
 			this.gameCanvas.SetActive(false);
 			this.onClicked.Invoke(0);
 			this._UpdateBlood(PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0));
-			this._UpdateSound("BGM", 3, GameSingleton<SoundManager>.Instance.volume.BGM);
-			this._UpdateSound("SE", 4, GameSingleton<SoundManager>.Instance.volume.SE);
+			this._UpdateSound("BGM", (int)ButtonType.BGM, GameSingleton<SoundManager>.Instance.volume.BGM);
+			this._UpdateSound("SE", (int)ButtonType.SE, GameSingleton<SoundManager>.Instance.volume.SE);
 		}
 
 		public void OnClick(int index)
@@ -141,7 +141,7 @@ namespace Client
 					GameSingleton<SoundManager>.Instance.volume.BGM = 0.0f;
 				}
 				GameSingleton<SoundManager>.Instance.PlaySE(this.TouchSE, 3);
-				this._UpdateSound("BGM", 3, GameSingleton<SoundManager>.Instance.volume.BGM);
+				this._UpdateSound("BGM", (int)ButtonType.BGM, GameSingleton<SoundManager>.Instance.volume.BGM);
 			}
 			else if (index == (int)ButtonType.SE)
 			{
@@ -151,7 +151,7 @@ namespace Client
 					GameSingleton<SoundManager>.Instance.volume.SE = 0.0f;
 				}
 				GameSingleton<SoundManager>.Instance.PlaySE(this.TouchSE, 3);
-				this._UpdateSound("SE", 4, GameSingleton<SoundManager>.Instance.volume.SE);
+				this._UpdateSound("SE", (int)ButtonType.SE, GameSingleton<SoundManager>.Instance.volume.SE);
 			}
 			else if (index == (int)ButtonType.Zero)
 			{

@@ -27,10 +27,10 @@ namespace Client.Framework.Colliders
         }
 
         /// <summary>属性aとbの当たりを有効/無効にする(向きは問わない)</summary>
-        public void SetAttribute(int a, int b, bool on)
+        public void SetAttribute(CollisionConfig.AttributeType a, CollisionConfig.AttributeType b, bool on)
         {
-            this.attributeTable[a, b] = on;
-            this.attributeTable[b, a] = on;
+            this.attributeTable[(int)a, (int)b] = on;
+            this.attributeTable[(int)b, (int)a] = on;
         }
 
         public void Add(ICollisionObject obj)

@@ -237,7 +237,7 @@ namespace Client.Game.Scene.Zombie
 
             // Back key. It is ignored while the menu container is hidden and opens the menu when
             // it is closed. With the menu open, it does nothing while a dialog shows; otherwise it
-            // sends menu item 7.
+            // presses Cancel.
             SceneSingleton<AndroidBackKey>.Instance.Set(() =>
             {
                 if (!menuContainer.gameObject.activeSelf)
@@ -255,7 +255,7 @@ namespace Client.Game.Scene.Zombie
                     {
                         return;
                     }
-                    menuContainer.OnClick(7);
+                    menuContainer.OnClick((int)MenuContainer.ButtonType.Cancel);
                 }
             });
 
@@ -812,16 +812,16 @@ namespace Client.Game.Scene.Zombie
                 return;
             }
 
-            // Item 2 empties the timer and returns without changing pause or telling the state.
-            if (select == 2)
+            // ZeroReset empties the timer and returns without changing pause or telling the state.
+            if (select == (int)MenuContainer.State.ZeroReset)
             {
                 //タイマー停止
                 this.restTime = 0f;
                 return;
             }
-            // Only 0 pauses; any other value resumes. The value is then forwarded to the current
+            // Only Open pauses; any other value resumes. The value is then forwarded to the current
             // state.
-            pause = select == 0;
+            pause = select == (int)MenuContainer.State.Open;
             if (pause)
             {
                 SceneSingleton<RecordManager>.Instance.Pause();
@@ -977,11 +977,11 @@ namespace Client.Game.Scene.Zombie
                 SceneSingleton<CollisionManager>.Instance.Initialize(4, new Rect(0, 0, MapMaxSize, MapMaxSize));
 
                 //１の属性つまりhumanはs
-                SceneSingleton<CollisionManager>.Instance.SetAttribute(1, 1, true);
+                SceneSingleton<CollisionManager>.Instance.SetAttribute(CollisionConfig.AttributeType.White, CollisionConfig.AttributeType.White, true);
 
-                SceneSingleton<CollisionManager>.Instance.SetAttribute(2, 1, true);
-                SceneSingleton<CollisionManager>.Instance.SetAttribute(2, 2, true);
-                SceneSingleton<CollisionManager>.Instance.SetAttribute(3, 2, true);
+                SceneSingleton<CollisionManager>.Instance.SetAttribute(CollisionConfig.AttributeType.Black, CollisionConfig.AttributeType.White, true);
+                SceneSingleton<CollisionManager>.Instance.SetAttribute(CollisionConfig.AttributeType.Black, CollisionConfig.AttributeType.Black, true);
+                SceneSingleton<CollisionManager>.Instance.SetAttribute(CollisionConfig.AttributeType.Robot, CollisionConfig.AttributeType.Black, true);
 
                 //背景マップを作る
                 mapContainer.Initialze(MapMaxSize, MapMaxSize, 64f, 32f);
@@ -1095,7 +1095,7 @@ namespace Client.Game.Scene.Zombie
                         // tile with all four neighbours walkable (move 15) takes the last one.
                         layerBG.data[i] = chipIds[move];
 
-                        if (Utility.IsBit(tile.flag, 8))
+                        if (Utility.IsBit(tile.flag, Tile.FlagExit))
                         {
                             var go = SceneSingleton<ObjectPool>.Instance.CreateGameObject<EffectExit>(effectExitPrefab);
                             go.cachedTransform.SetParent(effectRoot);
@@ -1106,7 +1106,7 @@ namespace Client.Game.Scene.Zombie
                         }
 
                         //カウンター
-                        if (Utility.IsBit(tile.flag, 256))
+                        if (Utility.IsBit(tile.flag, Tile.FlagCounter))
                         {
                             var counter = SceneSingleton<ObjectPool>.Instance.CreateGameObject<EffectCounter>(effectCounterPrefab);
                             counter.cachedTransform.SetParent(effectRoot);
@@ -1131,25 +1131,25 @@ namespace Client.Game.Scene.Zombie
                         }
 
                         //stop
-                        if (Utility.IsBit(tile.flag, 512))
+                        if (Utility.IsBit(tile.flag, Tile.FlagStop))
                         {
                             _CreateFloorColor(tile, TileConfig.EscapeColor);
                             tile.stopObject.SetActive(true);
                         }
 
                         //arrow
-                        if (Utility.IsBit(tile.flag, 2))
+                        if (Utility.IsBit(tile.flag, Tile.FlagArrow))
                         {
                             //矢印
                             int fromDir = -1;
                             string spriteName = string.Empty;
                             // Only tiles with exactly three walkable neighbours get an arrow: 7
                             // lacks direction 3, 11 lacks 2, 13 lacks 1 and 14 lacks 0. No arrow
-                            // is made when the neighbour checked carries flag 8, the same flag
+                            // is made when the neighbour checked carries FlagExit, the same flag
                             // that places an exit effect.
                             if (move == 7)
                             {
-                                if (!Utility.IsBit(tile.GetNextTile(1).flag, 8))
+                                if (!Utility.IsBit(tile.GetNextTile(1).flag, Tile.FlagExit))
                                 {
                                     fromDir = 3;//RU or UR
                                     spriteName = "tileArrowRU";
@@ -1157,7 +1157,7 @@ namespace Client.Game.Scene.Zombie
                             }
                             if (move == 11)
                             {
-                                if (!Utility.IsBit(tile.GetNextTile(0).flag, 8))
+                                if (!Utility.IsBit(tile.GetNextTile(0).flag, Tile.FlagExit))
                                 {
                                     fromDir = 2;//UL or LU
                                     spriteName = "tileArrowUL";
@@ -1165,7 +1165,7 @@ namespace Client.Game.Scene.Zombie
                             }
                             if (move == 13)
                             {
-                                if (!Utility.IsBit(tile.GetNextTile(3).flag, 8))
+                                if (!Utility.IsBit(tile.GetNextTile(3).flag, Tile.FlagExit))
                                 {
                                     fromDir = 1;//DL or LD
                                     spriteName = "tileArrowLD";
@@ -1173,7 +1173,7 @@ namespace Client.Game.Scene.Zombie
                             }
                             if (move == 14)
                             {
-                                if (!Utility.IsBit(tile.GetNextTile(2).flag, 8))
+                                if (!Utility.IsBit(tile.GetNextTile(2).flag, Tile.FlagExit))
                                 {
                                     fromDir = 0;//DR or RD
                                     spriteName = "tileArrowDR";
@@ -1219,13 +1219,13 @@ namespace Client.Game.Scene.Zombie
                             }
                         }
                         //町人の色
-                        if (Utility.IsBit(tile.flag, 5))
+                        if (Utility.IsBit(tile.flag, Tile.FlagFloor | Tile.FlagRoom))
                         {
                             _CreateFloorColor(tile, TileConfig.AttackColor);
                         }
 
                         //portal
-                        if (Utility.IsBit(tile.flag, 1024))
+                        if (Utility.IsBit(tile.flag, Tile.FlagPortal))
                         {
                             var warp = SceneSingleton<ObjectPool>.Instance.CreateGameObject(effectWarpPrefab);
                             warp.transform.SetParent(effectRoot);

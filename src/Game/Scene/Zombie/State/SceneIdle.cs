@@ -156,7 +156,7 @@ namespace Client.Game.Scene.Zombie.State
 
 		public override void OnTouched(int type, int value)
 		{
-			if(type == 0)
+			if(type == (int)ZombieScene.TouchType.WindUp)
 			{
 				// value 1 means pressed. The slide arrows are hidden for as long as wind-up is
 				// held.
@@ -164,11 +164,11 @@ namespace Client.Game.Scene.Zombie.State
 				SceneSingleton<HumanActorManager>.Instance.windUp = entity.onWindUpPress;
 				SceneSingleton<SlideArrowContainer>.Instance.SetActive(!entity.onWindUpPress);
 			}
-			else if(type == 1)
+			else if(type == (int)ZombieScene.TouchType.ViewAll)
 			{
 				entity.onViewAll = entity.viewToggle.pressed;
 			}
-			else if(type == 2)
+			else if(type == (int)ZombieScene.TouchType.Menu)
 			{
 
 			}

@@ -119,7 +119,7 @@ namespace Client.Game.Scene.Zombie.State
 					}
 					else
 					{
-						if (entity.currentStage >= 6)
+						if (entity.currentStage >= ZombieScene.InterstitialMinStage)
 						{
 							AdMob.Instance.ShowInterstitial(()=>
 							{
@@ -164,7 +164,7 @@ namespace Client.Game.Scene.Zombie.State
 			{
 			case ResultContainer.Result.Play:
 				nextStage = true;
-				if (entity.currentStage >= 6)
+				if (entity.currentStage >= ZombieScene.InterstitialMinStage)
 				{
 					AdMob.Instance.ShowInterstitial(()=>
 					{
@@ -177,7 +177,7 @@ namespace Client.Game.Scene.Zombie.State
 				}
 				break;
 			case ResultContainer.Result.Retry:
-				if (entity.currentStage >= 6)
+				if (entity.currentStage >= ZombieScene.InterstitialMinStage)
 				{
 					AdMob.Instance.ShowInterstitial(()=>
 					{

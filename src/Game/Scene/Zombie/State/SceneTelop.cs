@@ -99,13 +99,13 @@ namespace Client.Game.Scene.Zombie.State
 
 			float interval = 1f / 30f;
 			int frame = 0;
-			for (int slideY = 0; slideY < 32; slideY++)
+			for (int slideY = 0; slideY < ZombieScene.MapMaxSize; slideY++)
 			{
-				int stageY = 32 - (slideY + 1);
+				int stageY = ZombieScene.MapMaxSize - (slideY + 1);
 				bool findIndex = false;
 
-				int y = 31;
-				for (int x = stageY; x < 32; x++)
+				int y = ZombieScene.MapMaxSize - 1;
+				for (int x = stageY; x < ZombieScene.MapMaxSize; x++)
 				{
 					var tile = entity.routeController.GetTile (x, y);
 					y --;
@@ -150,9 +150,9 @@ namespace Client.Game.Scene.Zombie.State
 				}
 			}
 
-			for (int slideX = 1; slideX < 32; slideX++)
+			for (int slideX = 1; slideX < ZombieScene.MapMaxSize; slideX++)
 			{
-				int stageX = 32 - (slideX + 1);
+				int stageX = ZombieScene.MapMaxSize - (slideX + 1);
 
 				int i = 0;
 				bool findIndex = false;
