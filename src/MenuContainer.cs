@@ -119,19 +119,19 @@ namespace Client
 			else if (index == (int)ButtonType.Blood)
 			{
 				GameSingleton<SoundManager>.Instance.PlaySE(this.TouchSE, 3);
-				var turnOn = PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0);
-				if (turnOn == 0)
+				var bloodOff = PlayerPrefsEx.GetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), 0);
+				if (bloodOff == 0)
 				{
-					turnOn = 1;
+					bloodOff = 1;
 				}
 				else 
 				{
-					turnOn = 0;
+					bloodOff = 0;
 				}
 
-				PlayerPrefsEx.SetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), turnOn, true);
-				this._UpdateBlood(turnOn);
-				this.routeController.SetBloodEffect(turnOn == 0);
+				PlayerPrefsEx.SetInt(GameConfig.SaveKey.BloodEffectOff.ToString(), bloodOff, true);
+				this._UpdateBlood(bloodOff);
+				this.routeController.SetBloodEffect(bloodOff == 0);
 			}
 			else if (index == (int)ButtonType.BGM)
 			{

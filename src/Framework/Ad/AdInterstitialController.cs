@@ -56,17 +56,17 @@ namespace Client.Framework.Ad
             if (GameSingleton<AdVideoManager>.Instance.playing) return;
             if (GameSingleton<AdMob>.Instance.IsInterstitialShow()) return;
 
-            var n = Utility.GetUnixTime();
+            var now = Utility.GetUnixTime();
         
             // Seconds since the last ad. For example, if it was shown at 1000 with an interval of
             // 60, the next ad may show from 1060.
-            var e = (int)(n - adShowedTime);
+            var elapsed = (int)(now - adShowedTime);
 
-            if (e >= interstisialInterval)
+            if (elapsed >= interstisialInterval)
             {
                 adShowedCount++;
                 
-                adShowedTime = n;
+                adShowedTime = now;
 
                 PlayerPrefsEx.SetLong(SaveKey.InterstitialShowedTime.ToString(), adShowedTime);
 

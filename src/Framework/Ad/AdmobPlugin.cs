@@ -19,7 +19,7 @@ namespace Client.Framework.Ad
         const float ReloadInterval = 20f;
         float interval;
 
-        float inter;
+        float logTimer;
         #region MovieOverride
 
         public override void Initialize(System.Action<bool> onFinishedForController)
@@ -174,10 +174,10 @@ namespace Client.Framework.Ad
 
         private void Update()
         {
-            inter += Time.deltaTime;
-            if (inter > 10)
+            logTimer += Time.deltaTime;
+            if (logTimer > 10)
             {
-                inter = 0;
+                logTimer = 0;
                 Debug.Log("AdmobPlugin State:"+state.ToString());
             }
 

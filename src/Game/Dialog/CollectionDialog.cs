@@ -137,11 +137,11 @@ namespace Client.Game.Dialog
 				case Step.Idle:
 				break;
 				case Step.BuyAnimation:
-					var num = int.Parse(totalPointText.text);
-					if(num != targetPoint)
+					var point = int.Parse(totalPointText.text);
+					if(point != targetPoint)
 					{
-						num--;
-						totalPointText.text = num.ToString();
+						point--;
+						totalPointText.text = point.ToString();
 					}
 					else
 					{
@@ -164,10 +164,10 @@ namespace Client.Game.Dialog
 			var id = StageInfo.Instance.GetForwordStage();
 			StageInfo.Instance.SetCurrentStage(id);
 			
-			var num = PlayerPrefsEx.GetInt(GameConfig.SaveKey.MovieInterval.ToString(), 0);
-			if(num > 0)
+			var movieInterval = PlayerPrefsEx.GetInt(GameConfig.SaveKey.MovieInterval.ToString(), 0);
+			if(movieInterval > 0)
 			{
-				PlayerPrefsEx.SetInt(GameConfig.SaveKey.MovieInterval.ToString(), num - 1);
+				PlayerPrefsEx.SetInt(GameConfig.SaveKey.MovieInterval.ToString(), movieInterval - 1);
 			}
 			GameSingleton<SceneManager>.Instance.Load("ZombieScene",0.5f,"ColorFadeTransition");
 		}

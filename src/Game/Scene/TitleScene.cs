@@ -354,8 +354,8 @@ namespace Client.Game.Scene
 				GameObject obj = sortList[i];
 				// Fall speed grows by 0.1 per second and is added to y each frame, so dropped
 				// boxes speed up.
-				float z = (i <= fallIndex) ? -0.1f*Time.deltaTime : 0.0f;
-				fallHeightList[i] += z;
+				float fallSpeedStep = (i <= fallIndex) ? -0.1f*Time.deltaTime : 0.0f;
+				fallHeightList[i] += fallSpeedStep;
 				obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y+fallHeightList[i], obj.transform.localPosition.z-addSpeed*Time.deltaTime);
 				if(obj.transform.localPosition.z > maxPosZ)
 				{
@@ -367,10 +367,10 @@ namespace Client.Game.Scene
 				}
 			}
 
-			float z2 = -0.075f*Time.deltaTime;
+			float dollFallSpeedStep = -0.075f*Time.deltaTime;
 			for(int i = 0; i < fallDoolList.Count; i++)
 			{
-				fallDollHeightList[i] += z2;
+				fallDollHeightList[i] += dollFallSpeedStep;
 				GameObject obj = fallDoolList[i];
 				obj.transform.localPosition += new Vector3(0.0f, fallDollHeightList[i], 0.0f);
 				// Tilt follows the fall speed, for example -0.05 gives -50 degrees.

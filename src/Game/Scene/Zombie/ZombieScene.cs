@@ -559,12 +559,12 @@ namespace Client.Game.Scene.Zombie
 
 
                     //１〜３０上限
-                    int max_ = Mathf.Min(SceneSingleton<HumanActorManager>.Instance.blackActorList.Count, 30);
+                    int zombieCount = Mathf.Min(SceneSingleton<HumanActorManager>.Instance.blackActorList.Count, 30);
                     //最大値
-                    float max2 = Mathf.Min(5f, routeController.areaDrawMaxSize);
+                    float maxScale = Mathf.Min(5f, routeController.areaDrawMaxSize);
                     // The zombie count is capped at 30. The upper bound is 5 or the area size,
                     // whichever is smaller, and the pinch offset is added on top.
-                    targetScale = AMath.Liner(max_, 1f, 30f, 2f, max2) + pinchAddScale;
+                    targetScale = AMath.Liner(zombieCount, 1f, 30f, 2f, maxScale) + pinchAddScale;
                     // During an attack the scale is halved and cameraZoomInterval is set to 0.4,
                     // so the close-up holds for 0.4 s after the attack ends.
                     if (SceneSingleton<HumanActorManager>.Instance.inputActor.currentState == HumanActor.State.Attack)
@@ -1275,7 +1275,7 @@ namespace Client.Game.Scene.Zombie
                 Tileset tilesetChara = map.GetTileset("chara");
 
                 // Four quadrant offsets of ±0.25, one per townsperson already on the tile.
-                Vector3[] sePot = new Vector3[4] { new Vector3(0.25f, 0.25f, 0f), new Vector3(0.25f, -0.25f, 0f),
+                Vector3[] cornerOffsets = new Vector3[4] { new Vector3(0.25f, 0.25f, 0f), new Vector3(0.25f, -0.25f, 0f),
                                                                new Vector3(-0.25f, 0.25f, 0f), new Vector3(-0.25f, -0.25f, 0f),
                                                               };
 
@@ -1318,7 +1318,7 @@ namespace Client.Game.Scene.Zombie
                                     // corners, a cell must not hold more than four.
                                     if (AMath.Rand(0, 100) > 30)
                                     {
-                                        pos += sePot[startTile.charaWhiteList.Count];
+                                        pos += cornerOffsets[startTile.charaWhiteList.Count];
                                     }
                                     else
                                     {
@@ -1329,7 +1329,7 @@ namespace Client.Game.Scene.Zombie
                                 {
                                     if (AMath.Rand(0, 100) > 30)
                                     {
-                                        pos += sePot[startTile.charaWhiteList.Count];
+                                        pos += cornerOffsets[startTile.charaWhiteList.Count];
                                     }
                                     else
                                     {
